@@ -1,0 +1,60 @@
+using System;
+using System.Collections.Generic;
+using System.Xml;
+
+namespace DALROVIK.Probe.Scoring
+{
+    class HighScoreList
+    {
+        public List<Score> DiploScores { get; private set; }
+        public List<Score> WarScores { get; private set; }
+        public Score PersoalScoreDiplo { get; private set; }
+        public Score PersoalScoreWar { get; private set; }
+
+        public HighScoreList(string xmlData)
+        {
+            this.DiploScores = new List<Score>();
+            this.WarScores = new List<Score>();
+
+            try
+            {
+                XmlDocument d = new XmlDocument();
+                d.LoadXml(xmlData);
+                XmlNode data = d.DocumentElement;
+                XmlNodeList scoreLists = data.SelectNodes("SCORELIST");
+                foreach (XmlNode scoreData in scoreLists)
+                {
+                    XmlNodeList scores = scoreData.SelectNodes("SCORE");
+                    string s = scoreData.Attributes["ID"].Value.ToString();
+
+                    if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "PERSONAL_WAR")
+                    {
+                        this.PersoalScoreWar = new Score(scores[0]);
+                    }
+                    else if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "PERSONAL_DIPLO")
+                    {
+                        this.PersoalScoreDiplo = new Score(scores[0]);
+                    }
+                    else if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "DIPLOMAT")
+                    {
+                        foreach (XmlNode s2 in scores)
+                        {
+                            this.DiploScores.Add(new Score(s2));
+                        }
+                    }
+                    else
+                    {
+                        foreach (XmlNode s2 in scores)
+                        {
+                            this.WarScores.Add(new Score(s2));
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                throw new Exception("XML Parse Error", ex);
+            }
+         }
+     }
+}

@@ -1,0 +1,28 @@
+using DALROVIK.AlphaBeta;
+using DALROVIK.Util;
+using DALROVIK.GameData.Setups;
+
+namespace DALROVIK.Component.Components
+{
+	public class LightSource : GameComponent
+	{
+		public bool Active { get; set; }
+
+		public int Radius { get; set; }
+
+		public LightSource (string componentId, GameObject parent) : base ("LightSource", parent)
+		{
+		}
+
+		public override bool Event (GameEvent e)
+		{
+			switch (e.Id) {
+			
+			default:
+				break;
+			}
+
+			return false;
+		}
+	}
+}
