@@ -5,7 +5,6 @@ using DALROVIK.Instance;
 using DALROVIK.Mapping;
 using DALROVIK.Util;
 using DALROVIK.GameData.Objects;
-using DALROVIK.GameData.Adventures;
 
 namespace DALROVIK.Console
 {
@@ -59,7 +58,7 @@ namespace DALROVIK.Console
 
 		public void Clear()
 		{
-            this.Clear(GameData.LoadedData.Glyphs["BLANK"].Id, new DALROVIKColor("#FF1d394d"), new DALROVIKColor(0.0f, 0.0f, 0.0f, 1.0f));
+            this.Clear("BLANK", new DALROVIKColor("#FF1d394d"), new DALROVIKColor(0.0f, 0.0f, 0.0f, 1.0f));
 		}
 
 		public void Clear(string glyph, DALROVIKColor foreColor, DALROVIKColor backColor)

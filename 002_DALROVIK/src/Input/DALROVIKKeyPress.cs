@@ -184,7 +184,7 @@ namespace DALROVIK.Input
 		/// <param name="shift">If the shift key was being held during the keypress</param>
 		/// <param name="control">If the control key was being held during the keypress</param>
 		/// <param name="repeating">true if the KeyPress was a repeat of a previous KeyPress</param>
-		public DALROVIKKeyPress(DALROVIKKey key, bool alt, bool shift, bool control, bool repeating = false)
+		public DALROVIKKeyPress(DALROVIKKey key, bool alt = false, bool shift = false, bool control = false, bool repeating = false)
 		{
 			Key = key;
 			Alt = alt;

@@ -1,6 +1,5 @@
 using DALROVIK.Mapping;
 using DALROVIK.GameData.Objects;
-using DALROVIK.GameData.Setups;
 using DALROVIK.Instance;using DALROVIK.Util;using System.Collections.Generic;
 
 namespace DALROVIK.Instance

@@ -154,7 +154,7 @@ namespace DALROVIK.Mapping
             }
 		}
 
-		public void GetObjectAt(int x, int y, out string name, out string desctiption)
+		public void GetObjectAt(int x, int y, ref string name, ref string desctiption)
 		{
 			name = "";
 			desctiption = "";

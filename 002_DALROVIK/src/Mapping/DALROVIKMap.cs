@@ -1,10 +1,8 @@
 using System;
 using DALROVIK.Util;
-using DALROVIK.Core;
 using DALROVIK.GameData;
 using DALROVIK.Instance;
 using DALROVIK.Mapping.MapGeneration;
-using DALROVIK.AI;
 using DALROVIK.Mapping.MapGeneration.Urban;
 
 namespace DALROVIK.Mapping {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALROVIK.Util;
 using DALROVIK.Mapping;
-using DALROVIK.Mapping.Lines;
 using DALROVIK.Console;
 using DALROVIK.Instance;
 using DALROVIK.Probe.Periphs;

@@ -1,7 +1,6 @@
 using DALROVIK.Mapping;
 using DALROVIK.Mapping.MapGeneration;
 using DALROVIK.Util;
-using DALROVIK.Util.Extensions;
 using DALROVIK.Probe.PlanetDefs;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Linq;
 using DALROVIK.GameData.Sprites;
 using DALROVIK.GameData;
 using DALROVIK.GameData.Objects;
-using DALROVIK.GameData.Properties;
 using DALROVIK.Instance;
 
 namespace DALROVIK.Probe.Map
@@ -78,10 +76,10 @@ namespace DALROVIK.Probe.Map
         public void Generate()
         {
             colorScheme = PlanetData.ColorSchemes[rand.Index(PlanetData.ColorSchemes.Count)].Clone();
-            if (DALROVIKEngine.DebugMode) { Console.WriteLine(colorScheme.ColorSchemeName); }
+            if (DALROVIKEngine.DebugMode) { System.Console.WriteLine(colorScheme.ColorSchemeName); }
 
             planetType = (PlanetType)rand.Between(0, 1);
-            if (DALROVIKEngine.DebugMode) { Console.WriteLine(planetType.ToString()); }
+            if (DALROVIKEngine.DebugMode) { System.Console.WriteLine(planetType.ToString()); }
 
             GenerateTerrain();
             GeneratePlants();

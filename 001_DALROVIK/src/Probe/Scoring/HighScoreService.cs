@@ -19,7 +19,7 @@ namespace DALROVIK.Probe.Scoring
         {
             string result = WebPost("http://scores.example/dalrovikTesting/addScore.php", score.ToPostString());
             if (DALROVIKEngine.DebugMode)
-                Console.WriteLine(result);
+                System.Console.WriteLine(result);
 
             int id = 0;
             if (Int32.TryParse(result, out id))
@@ -61,7 +61,7 @@ namespace DALROVIK.Probe.Scoring
             webResponse = webRequest.GetResponse();
 
             if (DALROVIKEngine.DebugMode)
-                Console.WriteLine(((HttpWebResponse)webResponse).StatusDescription);
+                System.Console.WriteLine(((HttpWebResponse)webResponse).StatusDescription);
 
             using (Stream stream = webResponse.GetResponseStream())
             {
@@ -69,7 +69,7 @@ namespace DALROVIK.Probe.Scoring
                 {
                     responseString = SR.ReadToEnd();
                     if (DALROVIKEngine.DebugMode)
-                        Console.WriteLine(responseString);
+                        System.Console.WriteLine(responseString);
                 }
             }
 

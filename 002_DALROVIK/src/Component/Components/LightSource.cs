@@ -1,6 +1,5 @@
 using DALROVIK.AlphaBeta;
 using DALROVIK.Util;
-using DALROVIK.GameData.Setups;
 
 namespace DALROVIK.Component.Components
 {

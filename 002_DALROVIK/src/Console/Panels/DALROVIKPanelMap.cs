@@ -5,12 +5,8 @@
  */
 using System;
 
-using DALROVIK.GameData.Colors;
-using DALROVIK.GameData.Textures;
 using DALROVIK.GameData;
 using DALROVIK.Util;
-using DALROVIK.Console.Effects;
-using DALROVIK.Assets;
 using DALROVIK.Input;
 using DALROVIK.Instance;
 using DALROVIK.GameData.Sprites;

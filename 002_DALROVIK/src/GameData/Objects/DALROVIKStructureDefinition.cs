@@ -3,7 +3,6 @@
  * files its instances under Structures, with Debuildable off unless set.
  */
 using DALROVIK.GameData.Sprites;
-using DALROVIK.GameData.Textures;
 using DALROVIK.Instance;
 using DALROVIK.Util;
 

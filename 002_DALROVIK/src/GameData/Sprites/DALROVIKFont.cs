@@ -10,8 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-using DALROVIK.GameData.Colors;
-using DALROVIK.GameData.Textures;
 using DALROVIK.Util;
 
 using OpenTK;

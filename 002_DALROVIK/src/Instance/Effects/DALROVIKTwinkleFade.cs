@@ -5,7 +5,7 @@
  * toward final.
  */
 using DALROVIK.Util;
-using DALROVIK.Util.DALROVIKRand;
+using static DALROVIK.Util.DALROVIKRand;
 using System.Linq;
 
 namespace DALROVIK.Instance.Effects

@@ -4,8 +4,6 @@
  * 0.3f) marks the end square once the flight completes.
  */
 using DALROVIK.GameData;
-using DALROVIK.GameData.Actions;
-using DALROVIK.GameData.Colors;
 using DALROVIK.GameData.Effects.Particles;
 using DALROVIK.GameData.Sprites;
 using DALROVIK.Mapping;

@@ -4,7 +4,6 @@ using DALROVIK.Instance;
 using DALROVIK.Mapping;
 using DALROVIK.Probe.Instances.Structures;
 using DALROVIK.Util;
-using DALROVIK.Util.DALROVIKRand;
 
 namespace DALROVIK.Probe.Instances.Mobs {
     internal class MobGroupMischief : MobGroup {

@@ -22,8 +22,8 @@ namespace DALROVIK.Probe.Instances.Mobs
                 {
                     if (DALROVIKEngine.DebugMode)
                     {
-                        Console.WriteLine("mob : " + mob.X + ", " + mob.Y);
-                        Console.WriteLine("cond : " + condOn.X + ", " + condOn.Y);
+                        System.Console.WriteLine("mob : " + mob.X + ", " + mob.Y);
+                        System.Console.WriteLine("cond : " + condOn.X + ", " + condOn.Y);
                     }
                     Map.PlaceEffect(mob.X, mob.Y, new DamageEffect(), true, true);
                     Map.PlaceEffect(condOn.X, condOn.Y, new DamageEffect(), true, true);

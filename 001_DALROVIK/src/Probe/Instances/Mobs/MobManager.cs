@@ -58,32 +58,32 @@ namespace DALROVIK.Probe.Instances.Mobs
                 {
                     AddChildren();
                     if (DALROVIKEngine.DebugMode)
-                        Console.WriteLine(Threat + "] Spawned Children");
+                        System.Console.WriteLine(Threat + "] Spawned Children");
                 }
                 else if (chosen == 1)
                 {
                     AddHerd();
                     if (DALROVIKEngine.DebugMode)
-                        Console.WriteLine(Threat + "]Spawned Herd");
+                        System.Console.WriteLine(Threat + "]Spawned Herd");
                 }
                 else if (chosen == 3)
                 {
                     AddCivilians();
                     if (DALROVIKEngine.DebugMode)
-                        Console.WriteLine(Threat + "]Spawned Civilians");
+                        System.Console.WriteLine(Threat + "]Spawned Civilians");
                 }
             }
             else if (Threat < 300)
             {
                 AddScientists();
                 if (DALROVIKEngine.DebugMode)
-                    Console.WriteLine(Threat + "]Spawned Science");
+                    System.Console.WriteLine(Threat + "]Spawned Science");
             }
             else
             {
                 AddSoldiers();
                 if (DALROVIKEngine.DebugMode)
-                    Console.WriteLine(Threat + "] Spawned Soldiers");
+                    System.Console.WriteLine(Threat + "] Spawned Soldiers");
             }
             
 

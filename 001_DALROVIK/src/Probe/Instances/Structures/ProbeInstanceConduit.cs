@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using DALROVIK.Util;
-using DALROVIK.Instance.Structures;
 using DALROVIK.Mapping;
-using DALROVIK.Tile;
 using DALROVIK.GameData;
-using DALROVIK.GameData.Structures;
 using DALROVIK.Probe.Graphics;
 using DALROVIK.Instance;
 using DALROVIK.GameData.Objects;

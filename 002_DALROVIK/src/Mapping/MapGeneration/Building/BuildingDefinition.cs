@@ -1,6 +1,5 @@
 using DALROVIK.GameData;
 using DALROVIK.Util;
-using DALROVIK.Mapping.Objects.Building;
 
 namespace DALROVIK.Mapping.MapGeneration.Building
 {

@@ -8,8 +8,7 @@
 using DALROVIK.GameData;
 using DALROVIK.GameData.Objects;
 using DALROVIK.Instance;
-using DALROVIK.State;
-using DALROVIK.Util.DALROVIKRand;
+using static DALROVIK.Util.DALROVIKRand;
 
 namespace DALROVIK.Mapping.MapGeneration.Outdoors
 {

@@ -1,0 +1,9 @@
+/*
+ * A path through a graph.
+ */
+namespace DALROVIK.Util.Graphs
+{
+    public class DALROVIKGraphPath
+    {
+    }
+}
