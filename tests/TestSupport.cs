@@ -17,7 +17,7 @@ namespace DALROVIK.Tests
         public static void Init()
         {
             string docs = Path.Combine(Path.GetTempPath(), "dalrovik-tests-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-            DALROVIKEngine.Init(AppDomain.CurrentDomain.BaseDirectory, docs);
+            DALROVIKEngine.Init(AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, docs);
         }
 
         public static DALROVIKInput Press(DALROVIKKey key, bool shift = false, bool control = false)

@@ -1,0 +1,10 @@
+/*
+ * The kinds of missile.
+ */
+namespace DALROVIK.Instance.Missles
+{
+    public enum DALROVIKMissleType
+    {
+        Flare
+    }
+}
