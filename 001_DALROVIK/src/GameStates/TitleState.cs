@@ -461,7 +461,7 @@ namespace DALROVIK.GameStates
             if (!initialUpdate && BackGroundPanel.CurrentState == "Initial" && BackGroundPanel.PopupState == DALROVIKPopupState.Active)
             {
                 BackGroundPanel.UpdateMargin();
-                SwitchState("Main");
+                SwitchState(ScorePanel == null ? "Main" : "Scores");
                 initialUpdate = true;
             }
 

@@ -545,6 +545,7 @@ namespace DALROVIK.Probe.Instances
             {
                 structure.Probe = null; // Clear passed structures so modifications skip them.
             }
+            Core.Probe = this; // The core stays on its probe even with no rail beside it.
 
             Conduits.Clear();
             Structures.Clear();

@@ -1001,6 +1001,7 @@ namespace DALROVIK.Probe.UI
             DALROVIKKeyMapping.Map("UIHelp", new DALROVIKKeyPress(DALROVIKKey.Slash, false, true));
             DALROVIKKeyMapping.Map("UIPower", new DALROVIKKeyPress(DALROVIKKey.R));
             DALROVIKKeyMapping.Map("UIQuit", new DALROVIKKeyPress(DALROVIKKey.Number1, false, true));
+            DALROVIKKeyMapping.Map("UIScore", new DALROVIKKeyPress(DALROVIKKey.O));
 
             DALROVIKKeyMapping.Map("MenuCancel", new DALROVIKKeyPress(DALROVIKKey.Escape));
             DALROVIKKeyMapping.Map("MenuBuild", new DALROVIKKeyPress(DALROVIKKey.B));

@@ -3,7 +3,6 @@ using DALROVIK.Util;
 using DALROVIK.GameData;
 using DALROVIK.GameData.Objects;
 using DALROVIK.GameData.Sprites;
-using DALROVIK.KRLite.Console;
 namespace DALROVIK.Console.Panels
 {
 	public class DALROVIKPanelText : DALROVIKPanel
