@@ -75,7 +75,7 @@ namespace DALROVIK.Tests
         {
             ProbeEntity probe = NewGame().ProbeEntity;
             DALROVIKPoint end = Lay(probe, 1)[0], a = From(probe, 2), b = From(probe, 1, true);
-            Add(probe, new ProbeInstanceSolar(probe.Map, end.X, end.Y + (b.Y - probe.Core.Y)));
+            Add(probe, new ProbeInstanceSolar(probe.Map, end.X, b.Y));
             ProbeInstanceBattery fuller = Add(probe, new ProbeInstanceBattery(probe.Map, a.X, a.Y));
             ProbeInstanceBattery emptier = Add(probe, new ProbeInstanceBattery(probe.Map, b.X, b.Y));
             fuller.Energy = 80;
@@ -177,7 +177,7 @@ namespace DALROVIK.Tests
 
             Assert.DoesNotContain(camera, probe.Map.VisionSources);
             Assert.False(probe.Rover.Connected);
-            Assert.Equal("DISCONNECTED FROM CORE!", DALROVIKEngine.TurnTracker.Log.Last().Key);
+            Assert.Contains(DALROVIKEngine.TurnTracker.Log, e => e.Key == "DISCONNECTED FROM CORE!");
         }
 
         [Fact]

@@ -8,11 +8,9 @@ using DALROVIK.Instance;
 using DALROVIK.GameStates;
 using DALROVIK.GameData.Objects;
 using DALROVIK.Probe.Map;
-using DALROVIK.Probe.Groups;
 using DALROVIK.Probe.Instances;
 using DALROVIK.Probe.Instances.Items;
 using DALROVIK.Probe.Instances.Structures;
-using DALROVIK.Probe.Instances.Items.Effects;
 
 namespace DALROVIK.Probe.UI
 {

@@ -30,8 +30,8 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         }
 
         /// <summary>
-        /// While this room overlaps other, steps away from other's centre; rooms with the same
-        /// centre part along X by their ids.
+        /// While this room overlaps other, steps away from it along the axis where they overlap
+        /// least; rooms with the same centre on that axis part by their ids.
         /// </summary>
         public bool Flock(RoomNode other)
         {
@@ -40,25 +40,33 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                 return false;
             }
 
-            int dx = Math.Sign(Bounds.Center.X - other.Bounds.Center.X);
-            int dy = Math.Sign(Bounds.Center.Y - other.Bounds.Center.Y);
-            if (dx == 0 && dy == 0)
+            int overlapX = Math.Min(Bounds.Right, other.Bounds.Right) - Math.Max(Bounds.X, other.Bounds.X);
+            int overlapY = Math.Min(Bounds.Bottom, other.Bounds.Bottom) - Math.Max(Bounds.Y, other.Bounds.Y);
+            int dx = 0, dy = 0;
+            if (overlapX <= overlapY)
             {
-                dx = Id < other.Id ? -1 : 1;
+                dx = Math.Sign(Bounds.Center.X - other.Bounds.Center.X);
+                if (dx == 0)
+                {
+                    dx = Id < other.Id ? -1 : 1;
+                }
+            }
+            else
+            {
+                dy = Math.Sign(Bounds.Center.Y - other.Bounds.Center.Y);
+                if (dy == 0)
+                {
+                    dy = Id < other.Id ? -1 : 1;
+                }
             }
 
-            bool moved = false;
-            if (dx != 0 && InMap(Bounds.X + dx, Bounds.Y))
+            if (!InMap(Bounds.X + dx, Bounds.Y + dy))
             {
-                Bounds.X += dx;
-                moved = true;
+                return false;
             }
-            if (dy != 0 && InMap(Bounds.X, Bounds.Y + dy))
-            {
-                Bounds.Y += dy;
-                moved = true;
-            }
-            return moved;
+            Bounds.X += dx;
+            Bounds.Y += dy;
+            return true;
         }
 
         /// <summary>

@@ -1,0 +1,72 @@
+/*
+ * Alien scientists: they go to a part of the probe and study it, now and then probing it with
+ * their own instruments (doing their Damage to it), and leave by the map's edge when they are
+ * done, when the part is gone, or when one of them is hurt.
+ */
+using DALROVIK.Mapping;
+using DALROVIK.Probe.Instances.Structures;
+using DALROVIK.Probe.PlanetDefs;
+using DALROVIK.Util;
+
+namespace DALROVIK.Probe.Instances.Mobs
+{
+    class MobGroupScience : MobGroup
+    {
+        private ProbeEntity entity;
+
+        // The part under study.
+        private ProbeInstanceStructure target;
+
+        // Group turns of study left.
+        private int studyTimer;
+        private bool leaving;
+
+        public MobGroupScience(MobManager manager, DALROVIKMap map, int speed, ProbeEntity e)
+            : base(manager, map, speed)
+        {
+            entity = e;
+            target = entity.Structures.Count > 0 ? entity.Structures[DALROVIKRand.Rand.Index(entity.Structures.Count)] : entity.Core;
+            studyTimer = DALROVIKRand.Rand.Between(10, 20);
+        }
+
+        public override void Behave(ProbeInstanceMob mob)
+        {
+            if (!leaving && Beside(mob, target))
+            {
+                if (DALROVIKRand.Rand.OneIn(3))
+                {
+                    DALROVIKEngine.TurnTracker.LogAction(mob.Name + " probes the " + target.Name + "!", DALROVIKLogMessageType.Neutral);
+                    target.TakeDamage(((PlanetMobDefinition)mob.Definition).Damage);
+                }
+                return;
+            }
+
+            if (!leaving && (mob.Path.Count == 0 || Map.Collision(mob.Path[0].X, mob.Path[0].Y)))
+                PathBeside(mob, target);
+
+            Step(mob);
+        }
+
+        public override void TakeTurn(DALROVIKTemporal temporal)
+        {
+            if (leaving)
+            {
+                LeaveMap(mob => mob.Path.Count == 0);
+            }
+            else
+            {
+                if (Members.Exists(mob => !mob.Dead && Beside(mob, target)))
+                    studyTimer--;
+
+                if (studyTimer <= 0 || target.Dead || Members.Exists(mob => mob.Dead || mob.Tag == -1))
+                {
+                    leaving = true;
+                    foreach (ProbeInstanceMob mob in Members)
+                        PathToEdge(mob);
+                }
+            }
+
+            base.TakeTurn(temporal);
+        }
+    }
+}

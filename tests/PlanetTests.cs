@@ -1,0 +1,36 @@
+/*
+ * The planet of a new game comes from its name.
+ */
+using System.Linq;
+using DALROVIK.GameStates;
+using DALROVIK.Mapping;
+using DALROVIK.Probe;
+using DALROVIK.Probe.PlanetDefs;
+using Xunit;
+
+namespace DALROVIK.Tests
+{
+    public class PlanetTests
+    {
+        // Every tile's terrain and structure, and the core's place, of a new game on the named planet.
+        private static string Planet(string name)
+        {
+            TestSupport.Init();
+            RoverData.LoadContent();
+            ProbeConsts.ResetScore();
+            ProbeConsts.GameScore.PlanetName = name;
+            ProbePlayState state = new ProbePlayState(new DALROVIKGame());
+            string tiles = string.Concat(state.MapPanel.Map.MapTiles.Cast<DALROVIKMapSpace>()
+                .Select(s => s.TerrainTile.Definition.Id + (s.Structure == null ? "" : s.Structure.Definition.Id) + ";"));
+            state.CleanUp();
+            return tiles + state.ProbeEntity.Core.X + "," + state.ProbeEntity.Core.Y;
+        }
+
+        [Fact]
+        public void TheSamePlanetNameGivesTheSamePlanet()
+        {
+            Assert.Equal(Planet("Kepler"), Planet("Kepler"));
+            Assert.NotEqual(Planet("Kepler"), Planet("Gliese"));
+        }
+    }
+}
