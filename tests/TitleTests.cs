@@ -4,6 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Text;
 using DALROVIK.GameData;
 using DALROVIK.GameStates;
@@ -125,24 +126,38 @@ namespace DALROVIK.Tests
             Assert.Equal(music, DALROVIKEngine.Settings.PlayMusic);
         }
 
-        class QuittingGame : DALROVIKProbeGame
-        {
-            int frames;
-
-            public override void Update(byte animationOffset, DALROVIKInput input, float time)
-            {
-                if (++frames > 600)
-                    throw new Exception("[q] did not end the program");
-                base.Update(animationOffset, frames > 30 ? TestSupport.Press(Q) : TestSupport.NoKey(), time);
-            }
-        }
-
+        // The program itself, under the test's X display: [q] on the title menu ends it.
         [Fact]
         public void QuitEndsTheProgram()
         {
-            TestSupport.Init();
-            DALROVIKEngine.Game = new QuittingGame();
-            DALROVIKEngine.Run("Probe Game!");
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            using (Process program = Process.Start(new ProcessStartInfo("mono", "DALROVIK.exe") { WorkingDirectory = dir, UseShellExecute = false }))
+            {
+                try
+                {
+                    string window = Xdotool("search --sync --name \"Probe Game!\"").Split('\n')[0];
+                    for (int i = 0; i < 20 && !program.HasExited; i++)
+                    {
+                        Xdotool("windowfocus --sync " + window + " key q");
+                        program.WaitForExit(500);
+                    }
+                    Assert.True(program.HasExited);
+                    Assert.Equal(0, program.ExitCode);
+                }
+                finally
+                {
+                    if (!program.HasExited)
+                        program.Kill();
+                }
+            }
+        }
+
+        static string Xdotool(string arguments)
+        {
+            Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
+            string output = xdotool.StandardOutput.ReadToEnd();
+            xdotool.WaitForExit();
+            return output;
         }
 
         [Fact]

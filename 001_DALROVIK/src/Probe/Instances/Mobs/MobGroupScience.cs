@@ -1,11 +1,10 @@
 /*
- * Alien scientists: they go to a part of the probe and study it, now and then probing it with
- * their own instruments (doing their Damage to it), and leave by the map's edge when they are
- * done, when the part is gone, or when one of them is hurt.
+ * Alien scientists: they go to a part of the probe and study it, now and then tampering with it
+ * (switching it off when it is on), and leave by the map's edge when they are done, when the part
+ * is gone, or when one of them is hurt.
  */
 using DALROVIK.Mapping;
 using DALROVIK.Probe.Instances.Structures;
-using DALROVIK.Probe.PlanetDefs;
 using DALROVIK.Util;
 
 namespace DALROVIK.Probe.Instances.Mobs
@@ -33,10 +32,10 @@ namespace DALROVIK.Probe.Instances.Mobs
         {
             if (!leaving && Beside(mob, target))
             {
-                if (DALROVIKRand.Rand.OneIn(3))
+                if (target.CanActivate && target.Activated && DALROVIKRand.Rand.OneIn(3))
                 {
-                    DALROVIKEngine.TurnTracker.LogAction(mob.Name + " probes the " + target.Name + "!", DALROVIKLogMessageType.Neutral);
-                    target.TakeDamage(((PlanetMobDefinition)mob.Definition).Damage);
+                    DALROVIKEngine.TurnTracker.LogAction(mob.Name + " tampers with the " + target.Name + "!", DALROVIKLogMessageType.Neutral);
+                    target.ToggleActivation();
                 }
                 return;
             }

@@ -1,6 +1,7 @@
 /*
- * Alien enforcers: they hunt the probe, each going for the nearest of its core, its working parts
- * and the rover, and shoot what they stand beside for their Damage. They do not leave.
+ * Alien enforcers: they hunt the probe, each going for the nearest of its core, the parts on its
+ * network other than conduits, and the rover, and shoot what they stand beside for their Damage.
+ * They do not leave.
  */
 using DALROVIK.Instance;
 using DALROVIK.Mapping;
