@@ -30,8 +30,8 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         }
 
         /// <summary>
-        /// While this room overlaps other, steps away from it along the axis where they overlap
-        /// least; rooms with the same centre on that axis part by their ids.
+        /// While this room overlaps other, the two step apart along the axis where they overlap
+        /// least, each as far as the map allows; rooms with the same centre on that axis part by their ids.
         /// </summary>
         public bool Flock(RoomNode other)
         {
@@ -60,6 +60,11 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                 }
             }
 
+            return other.Shift(-dx, -dy) | Shift(dx, dy);
+        }
+
+        private bool Shift(int dx, int dy)
+        {
             if (!InMap(Bounds.X + dx, Bounds.Y + dy))
             {
                 return false;
