@@ -1,7 +1,7 @@
 /*
- * A placed room: its type, layout id and rectangle. Flock, Smoosh and Center move the rectangle one
- * tile per axis per call and return true when it moved. A room never leaves the map bounds, and
- * Smoosh and Center never move it onto another room.
+ * A placed room: its type, layout id and rectangle. Flock pushes two overlapping rooms apart, and
+ * Smoosh and Center slide a room where no other room is; each moves a room one tile per axis per
+ * call and returns true when something moved. A room never leaves the map bounds.
  */
 using System;
 using System.Collections.Generic;
@@ -12,6 +12,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
     class RoomNode
     {
         private DALROVIKRect mapBounds;
+        private int flockMoves;
 
         public int Id { get; private set; }
         public RoomType RoomType { get; private set; }
@@ -30,8 +31,8 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         }
 
         /// <summary>
-        /// While this room overlaps other, the two step apart along the axis where they overlap
-        /// least, each as far as the map allows; rooms with the same centre on that axis part by their ids.
+        /// While this room overlaps other, each steps one tile away from the other's centre on
+        /// both axes where the map allows; rooms with the same centre part along X by their ids.
         /// </summary>
         public bool Flock(RoomNode other)
         {
@@ -40,38 +41,39 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                 return false;
             }
 
-            int overlapX = Math.Min(Bounds.Right, other.Bounds.Right) - Math.Max(Bounds.X, other.Bounds.X);
-            int overlapY = Math.Min(Bounds.Bottom, other.Bounds.Bottom) - Math.Max(Bounds.Y, other.Bounds.Y);
-            int dx = 0, dy = 0;
-            if (overlapX <= overlapY)
+            int dx = Math.Sign(Bounds.Center.X - other.Bounds.Center.X);
+            int dy = Math.Sign(Bounds.Center.Y - other.Bounds.Center.Y);
+            if (dx == 0 && dy == 0)
             {
-                dx = Math.Sign(Bounds.Center.X - other.Bounds.Center.X);
-                if (dx == 0)
-                {
-                    dx = Id < other.Id ? -1 : 1;
-                }
-            }
-            else
-            {
-                dy = Math.Sign(Bounds.Center.Y - other.Bounds.Center.Y);
-                if (dy == 0)
-                {
-                    dy = Id < other.Id ? -1 : 1;
-                }
+                dx = Id < other.Id ? -1 : 1;
             }
 
             return other.Shift(-dx, -dy) | Shift(dx, dy);
         }
 
+        /// <summary>
+        /// Moves one tile along each given axis the map allows. A room stops flocking after as many
+        /// steps as the map is wide and high, so spacing ends even where rooms cannot all part.
+        /// </summary>
         private bool Shift(int dx, int dy)
         {
-            if (!InMap(Bounds.X + dx, Bounds.Y + dy))
+            if (flockMoves >= mapBounds.Width + mapBounds.Height)
             {
                 return false;
             }
-            Bounds.X += dx;
-            Bounds.Y += dy;
-            return true;
+            flockMoves++;
+            bool moved = false;
+            if (dx != 0 && InMap(Bounds.X + dx, Bounds.Y))
+            {
+                Bounds.X += dx;
+                moved = true;
+            }
+            if (dy != 0 && InMap(Bounds.X, Bounds.Y + dy))
+            {
+                Bounds.Y += dy;
+                moved = true;
+            }
+            return moved;
         }
 
         /// <summary>
