@@ -31,10 +31,10 @@ namespace DALROVIK.Tests
             return play;
         }
 
-        // Ten frames of 0.05 s, the first carrying the key; turns run before each, as in the engine.
+        // A second of frames of 0.05 s, the first carrying the key; turns run before each, as in the engine.
         private static void Key(ProbePlayState play, DALROVIKKey? key, bool shift = false, bool control = false)
         {
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < 20; i++)
             {
                 DALROVIKEngine.TurnTracker.Advance();
                 play.Update(0, i == 0 && key != null ? TestSupport.Press(key.Value, shift, control) : TestSupport.NoKey(), 0.05f);
@@ -156,10 +156,10 @@ namespace DALROVIK.Tests
 
             Key(play, B);
             Key(play, B);
-            Assert.Contains(DALROVIKDirection.E, play.KeyboardInput.BuildDirections);
-            Key(play, D);
+            Assert.Contains(DALROVIKDirection.W, play.KeyboardInput.BuildDirections);
+            Key(play, A);
 
-            ProbeInstanceBattery battery = Assert.IsType<ProbeInstanceBattery>(play.MapPanel.Map.MapTiles[probe.Core.X + 1, probe.Core.Y].Structure);
+            ProbeInstanceBattery battery = Assert.IsType<ProbeInstanceBattery>(play.MapPanel.Map.MapTiles[probe.Core.X - 1, probe.Core.Y].Structure);
             Assert.Contains(battery, probe.Structures);
             Assert.Equal(0, Count(probe.Rover, "PROBE_BATTERY"));
             Assert.Equal("Main", play.MenuPanel.State);
@@ -203,13 +203,17 @@ namespace DALROVIK.Tests
             Assert.Equal("Expand", play.StatusPanel.CurrentState);
             Assert.Contains("batteries", TitleTests.Screen());
             Key(play, Slash, shift: true);
-            Assert.NotNull(play.HelpPanel);
+            Key(play, H);
+            Assert.Equal("Guide", play.HelpPanel.HelpState);
+            Assert.True(DALROVIKEngine.Settings.PlaySound);
+            Key(play, Escape);
             Key(play, Escape);
             Assert.Null(play.HelpPanel);
 
             Key(play, Number1, shift: true);
             Key(play, N);
             Assert.False(play.GameOver);
+            Assert.Null(play.QuitPrompt);
             Key(play, Number1, shift: true);
             Key(play, Y);
             Key(play, null);

@@ -724,6 +724,8 @@ namespace DALROVIK.GameStates {
                 if (QuitPrompt.CurrentState == "Collapse" && QuitPrompt.PopupState == DALROVIKPopupState.Collapsed && Quitting) {
                     CallGameOver(false);
                 }
+                else if (QuitPrompt.CurrentState == "Collapse" && QuitPrompt.PopupState == DALROVIKPopupState.Collapsed)
+                    QuitPrompt = null;
             }
 
             if (DALROVIKEngine.DebugMode)

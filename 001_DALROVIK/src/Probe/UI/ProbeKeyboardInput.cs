@@ -147,7 +147,6 @@ namespace DALROVIK.Probe.UI
                             break;
                         case DALROVIKKey.H:
                             DALROVIKEngine.SoundPlayer.Play("BEEP");
-                            DALROVIKEngine.Settings.PlaySound = !DALROVIKEngine.Settings.PlaySound;
                             GameState.HelpPanel.SetState("Guide"); 
                             break;
                         case DALROVIKKey.P:
@@ -399,7 +398,7 @@ namespace DALROVIK.Probe.UI
                             break;
                         }
 
-                        if (DALROVIKKeyMapping.WasKeyPressed("MenuInventoryEquip", input.LastKeyPress))
+                        if (DALROVIKKeyMapping.WasKeyPressed("MenuInventoryEquip", input.LastKeyPress) && GameState.InventoryViewPanel != null)
                         {
                             DALROVIKEngine.SoundPlayer.Play("OPEN");
                             this.ProbeEntity.Rover.EquipUnequip(GameState.InventoryViewPanel.TheItem, this.Install);

@@ -1,6 +1,6 @@
 /*
- * The loot panels: the rover's stacks and a storage container's stacks side by side, left of the
- * menu. Each update they read both inventories again and give every stack its hotkeys, the rover's
+ * The loot panels: the rover's stacks and a storage container's stacks side by side, opening
+ * from the menu's left edge, the rover's over the map and the container's over the menu. Each update they read both inventories again and give every stack its hotkeys, the rover's
  * from the keyboard input's inventory keys and the container's from its action keys, so the two
  * never share a key. The keyboard input moves the items; Hide closes both panels, Done follows.
  */
@@ -37,8 +37,8 @@ namespace DALROVIK.Probe.UI
 
             Rover = new ProbePanelLoot(state, "rover", "store one:", rover.Inventory, null, keys.InventoryKeys, keys.InventoryAlts);
             Container = new ProbePanelLoot(state, "storage", "take all:", storage.Inventory, storage, keys.ActionKeys, keys.ActionAlts);
-            Rover.Open(menu.X - WIDTH * 2, menu.Y, WIDTH, HEIGHT);
-            Container.Open(menu.X - WIDTH, menu.Y, WIDTH, HEIGHT);
+            Rover.Open(new DALROVIKRect(menu.X - 2, menu.Y, 2, HEIGHT, true), new DALROVIKRect(menu.X - WIDTH, menu.Y, WIDTH, HEIGHT, true));
+            Container.Open(new DALROVIKRect(menu.X, menu.Y, 2, HEIGHT, true), new DALROVIKRect(menu.X, menu.Y, WIDTH, HEIGHT, true));
         }
 
         public void Hide()
@@ -95,15 +95,12 @@ namespace DALROVIK.Probe.UI
             UpdateOption = DALROVIKPanelUpdateOption.AlwaysUpdate;
         }
 
-        public void Open(int x, int y, int width, int height)
+        //Opens from the closed bounds to the open ones; Collapse goes back
+        public void Open(DALROVIKRect closed, DALROVIKRect open)
         {
-            AddTransition("Show", new DALROVIKPanelTransition(
-                new DALROVIKRect(x + width - 2, y, 2, height, true),
-                new DALROVIKRect(x, y, width, height, true),
+            AddTransition("Show", new DALROVIKPanelTransition(closed, open,
                 DALROVIKPopupAnchor.Right, DALROVIKPopupStyle.Expand, .15f, false, true, DALROVIKTriggerTextEffect.Show, false));
-            AddTransition("Collapse", new DALROVIKPanelTransition(
-                new DALROVIKRect(x, y, width, height, true),
-                new DALROVIKRect(x + width - 2, y, 2, height, true),
+            AddTransition("Collapse", new DALROVIKPanelTransition(open, closed,
                 DALROVIKPopupAnchor.Right, DALROVIKPopupStyle.Expand, .15f, false, false, DALROVIKTriggerTextEffect.Clear, false));
             Refresh();
             Transition("Show", false);
