@@ -155,9 +155,9 @@ namespace DALROVIK.Tests
         static string Xdotool(string arguments)
         {
             Process xdotool = Process.Start(new ProcessStartInfo("xdotool", arguments) { UseShellExecute = false, RedirectStandardOutput = true });
-            string output = xdotool.StandardOutput.ReadToEnd();
-            xdotool.WaitForExit();
-            return output;
+            if (!xdotool.WaitForExit(30000))
+                xdotool.Kill();
+            return xdotool.StandardOutput.ReadToEnd();
         }
 
         [Fact]
