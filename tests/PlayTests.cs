@@ -19,7 +19,7 @@ namespace DALROVIK.Tests
 {
     public class PlayTests
     {
-        private static ProbePlayState NewGame()
+        internal static ProbePlayState NewGame()
         {
             TestSupport.Init();
             RoverData.LoadContent();
@@ -32,7 +32,7 @@ namespace DALROVIK.Tests
         }
 
         // A second of frames of 0.05 s, the first carrying the key; turns run before each, as in the engine.
-        private static void Key(ProbePlayState play, DALROVIKKey? key, bool shift = false, bool control = false)
+        internal static void Key(ProbePlayState play, DALROVIKKey? key, bool shift = false, bool control = false)
         {
             for (int i = 0; i < 20; i++)
             {

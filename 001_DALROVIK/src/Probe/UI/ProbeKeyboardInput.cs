@@ -366,7 +366,7 @@ namespace DALROVIK.Probe.UI
                                 MapTiles[this.GameState.ProbeEntity.Rover.X, this.GameState.ProbeEntity.Rover.Y].Structure;
                             structure.ToggleActivation();
                             PlayerTakeTurn();
-                            GameState.MenuPanel.SetState("Main", false);
+                            GameState.MenuPanel.SetState("Main", true);
                         }
                     }
                 }
