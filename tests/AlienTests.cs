@@ -21,20 +21,8 @@ namespace DALROVIK.Tests
     {
         private static ProbePlayState NewGame()
         {
-            TestSupport.Init();
             DALROVIKRand.Rand.Seed(7);
-            RoverData.LoadContent();
-            ProbeConsts.ResetScore();
-            ProbeConsts.GameScore.ProbeName = "Curious";
-            ProbeConsts.GameScore.PlanetName = "Zorg";
-            return new ProbePlayState(new DALROVIKGame());
-        }
-
-        // Runs n turns, as the engine does after the player acts.
-        private static void Turns(int n)
-        {
-            DALROVIKEngine.TurnTracker.NextPlayerTurn = DALROVIKEngine.TurnTracker.CurrentTurn + n;
-            DALROVIKEngine.TurnTracker.Advance();
+            return TestSupport.NewGame("Curious", "Zorg");
         }
 
         private static bool Logged(string text)
@@ -58,26 +46,17 @@ namespace DALROVIK.Tests
             probe.Map.TakeDamage(new DALROVIKPoint(alien.X, alien.Y), 10);
         }
 
-        // Lays conduit from the core toward the middle of the map.
-        private static List<DALROVIKPoint> Lay(ProbeEntity probe, int length)
-        {
-            int dx = probe.Core.X < probe.Map.Width / 2 ? 1 : -1;
-            List<DALROVIKPoint> tiles = Enumerable.Range(1, length).Select(i => new DALROVIKPoint(probe.Core.X + i * dx, probe.Core.Y)).ToList();
-            tiles.ForEach(p => probe.AddConduit(p.X, p.Y));
-            return tiles;
-        }
-
         [Fact]
         public void VerminBesideAConduitGnawOnItAndTheLogSaysSo()
         {
             ProbeEntity probe = NewGame().ProbeEntity;
-            List<DALROVIKPoint> conduits = Lay(probe, 3);
+            List<DALROVIKPoint> conduits = TestSupport.Lay(probe, 3);
             DALROVIKPoint spot = conduits.SelectMany(c => new[] { new DALROVIKPoint(c.X, c.Y - 1), new DALROVIKPoint(c.X, c.Y + 1) })
                 .First(p => !probe.Map.Collision(p.X, p.Y));
             Manager(probe).AddVermin(spot.X, spot.Y);
 
             for (int i = 0; i < 20 && !Logged("Alien Vermin is gnawing on the conduit!"); i++)
-                Turns(500);
+                TestSupport.Turns(500);
 
             Assert.True(Logged("Alien Vermin is gnawing on the conduit!"));
             Assert.Contains(conduits, c => probe.Map.MapTiles[c.X, c.Y].Structure.HealthPercent < 1);
@@ -92,7 +71,7 @@ namespace DALROVIK.Tests
             Dictionary<ProbeInstanceMob, DALROVIKPoint> herd = Aliens(probe, "ALIEN_BEAST").Except(before).ToDictionary(m => m, m => new DALROVIKPoint(m.X, m.Y));
 
             for (int i = 0; i < 60 && herd.Keys.Any(m => probe.Map.Entites.Mobs.Contains(m)); i++)
-                Turns(500);
+                TestSupport.Turns(500);
 
             Assert.NotEmpty(herd);
             Assert.All(herd, pair =>
@@ -108,23 +87,23 @@ namespace DALROVIK.Tests
         public void ChildrenReachAPartMakeMischiefThereAndFleeWhenHurt()
         {
             ProbeEntity probe = NewGame().ProbeEntity;
-            Lay(probe, 3);
+            TestSupport.Lay(probe, 3);
             List<ProbeInstanceMob> before = Aliens(probe, "ALIEN_CHILD");
             Manager(probe).AddChildren();
             List<ProbeInstanceMob> children = Aliens(probe, "ALIEN_CHILD").Except(before).ToList();
 
-            Turns(5);
+            TestSupport.Turns(5);
             for (int i = 0; i < 400 && children.All(c => c.Path.Count > 0); i++)
-                Turns(5);
+                TestSupport.Turns(5);
             ProbeInstanceMob arrived = children.First(c => c.Path.Count == 0);
             Assert.Contains(probe.Structures, s => Math.Abs(s.X - arrived.X) <= 1 && Math.Abs(s.Y - arrived.Y) <= 1);
             string where = string.Join(";", children.Select(c => c.X + "," + c.Y));
-            Turns(25);
+            TestSupport.Turns(25);
             Assert.Equal(where, string.Join(";", children.Select(c => c.X + "," + c.Y)));
 
             Shoot(probe, arrived);
             for (int i = 0; i < 400 && children.Any(c => probe.Map.Entites.Mobs.Contains(c)); i++)
-                Turns(5);
+                TestSupport.Turns(5);
             Assert.False(arrived.Dead);
             Assert.DoesNotContain(probe.Map.Entites.Mobs, m => children.Contains(m));
         }
@@ -138,7 +117,7 @@ namespace DALROVIK.Tests
             Shoot(probe, Aliens(probe, "ALIEN_CHILD")[0]);
             Assert.Equal(100, manager.Threat);
 
-            Turns(500);
+            TestSupport.Turns(500);
             Assert.NotEmpty(Aliens(probe, "ALIEN_SCIENTIST"));
             Assert.Empty(Aliens(probe, "ALIEN_SOLDIER"));
 
@@ -146,7 +125,7 @@ namespace DALROVIK.Tests
             Shoot(probe, scientist);
             Shoot(probe, scientist);
             Assert.Equal(300, manager.Threat);
-            Turns(500);
+            TestSupport.Turns(500);
             Assert.NotEmpty(Aliens(probe, "ALIEN_SOLDIER"));
         }
 
@@ -157,7 +136,7 @@ namespace DALROVIK.Tests
             Manager(probe).AddSoldiers();
 
             for (int i = 0; i < 600 && !Logged("Alien Enforcer shoots the "); i++)
-                Turns(5);
+                TestSupport.Turns(5);
 
             Assert.True(Logged("Alien Enforcer shoots the "));
             Assert.True(probe.Core.HealthPercent < 1 || probe.Rover.HealthPercent < 1);

@@ -15,11 +15,7 @@ namespace DALROVIK.Tests
         // Every tile's terrain and structure, and the core's place, of a new game on the named planet.
         private static string Planet(string name)
         {
-            TestSupport.Init();
-            RoverData.LoadContent();
-            ProbeConsts.ResetScore();
-            ProbeConsts.GameScore.PlanetName = name;
-            ProbePlayState state = new ProbePlayState(new DALROVIKGame());
+            ProbePlayState state = TestSupport.NewGame("Kepler", name);
             string tiles = string.Concat(state.MapPanel.Map.MapTiles.Cast<DALROVIKMapSpace>()
                 .Select(s => s.TerrainTile.Definition.Id + (s.Structure == null ? "" : s.Structure.Definition.Id) + ";"));
             state.CleanUp();

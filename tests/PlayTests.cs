@@ -21,12 +21,7 @@ namespace DALROVIK.Tests
     {
         internal static ProbePlayState NewGame()
         {
-            TestSupport.Init();
-            RoverData.LoadContent();
-            ProbeConsts.ResetScore();
-            ProbeConsts.GameScore.ProbeName = "Tess";
-            ProbeConsts.GameScore.PlanetName = "Ampere";
-            ProbePlayState play = new ProbePlayState(new DALROVIKGame());
+            ProbePlayState play = TestSupport.NewGame("Tess", "Ampere");
             Key(play, null);
             return play;
         }

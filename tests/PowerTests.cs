@@ -19,34 +19,7 @@ namespace DALROVIK.Tests
     {
         private static ProbePlayState NewGame()
         {
-            TestSupport.Init();
-            RoverData.LoadContent();
-            ProbeConsts.ResetScore();
-            ProbeConsts.GameScore.ProbeName = "Volt";
-            ProbeConsts.GameScore.PlanetName = "Ampere";
-            return new ProbePlayState(new DALROVIKGame());
-        }
-
-        // Runs n turns, as the engine does after the player acts.
-        private static void Turns(int n)
-        {
-            DALROVIKEngine.TurnTracker.NextPlayerTurn = DALROVIKEngine.TurnTracker.CurrentTurn + n;
-            DALROVIKEngine.TurnTracker.Advance();
-        }
-
-        // The tile n steps from the core toward the middle of the map (sideways: along y).
-        private static DALROVIKPoint From(ProbeEntity probe, int n, bool sideways = false)
-        {
-            int dx = probe.Core.X < probe.Map.Width / 2 ? 1 : -1, dy = probe.Core.Y < probe.Map.Height / 2 ? 1 : -1;
-            return sideways ? new DALROVIKPoint(probe.Core.X, probe.Core.Y + n * dy) : new DALROVIKPoint(probe.Core.X + n * dx, probe.Core.Y);
-        }
-
-        // Lays conduit from the core, the rover riding to its end.
-        private static List<DALROVIKPoint> Lay(ProbeEntity probe, int length)
-        {
-            List<DALROVIKPoint> tiles = Enumerable.Range(1, length).Select(i => From(probe, i)).ToList();
-            tiles.ForEach(p => probe.AddConduit(p.X, p.Y));
-            return tiles;
+            return TestSupport.NewGame("Volt", "Ampere");
         }
 
         private static T Add<T>(ProbeEntity probe, T part) where T : ProbeInstanceStructure
@@ -59,10 +32,10 @@ namespace DALROVIK.Tests
         public void CoreSendsEnergyToTheConnectedRoverAsAPulseAlongTheConduits()
         {
             ProbeEntity probe = NewGame().ProbeEntity;
-            Lay(probe, 3);
+            TestSupport.Lay(probe, 3);
             probe.Rover.Energy = 50;
 
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             Assert.Equal(90, probe.Core.Energy);
             Assert.Equal(50, probe.Rover.Energy);
             probe.Update(1f);
@@ -74,19 +47,19 @@ namespace DALROVIK.Tests
         public void SolarSurplusFillsTheEmptiestBatteryAndBatteriesRefillALowCore()
         {
             ProbeEntity probe = NewGame().ProbeEntity;
-            DALROVIKPoint end = Lay(probe, 1)[0], a = From(probe, 2), b = From(probe, 1, true);
+            DALROVIKPoint end = TestSupport.Lay(probe, 1)[0], a = TestSupport.From(probe, 2), b = TestSupport.From(probe, 1, true);
             Add(probe, new ProbeInstanceSolar(probe.Map, end.X, b.Y));
             ProbeInstanceBattery fuller = Add(probe, new ProbeInstanceBattery(probe.Map, a.X, a.Y));
             ProbeInstanceBattery emptier = Add(probe, new ProbeInstanceBattery(probe.Map, b.X, b.Y));
             fuller.Energy = 80;
             emptier.Energy = 20;
 
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             probe.Update(1f);
             Assert.Equal(new[] { 80, 25 }, new[] { fuller.Energy, emptier.Energy });
 
             probe.Core.Energy = 10;
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             probe.Update(1f);
             Assert.Equal(new[] { 75, 20, 25 }, new[] { fuller.Energy, emptier.Energy, probe.Core.Energy });
         }
@@ -96,14 +69,14 @@ namespace DALROVIK.Tests
         {
             ProbePlayState state = NewGame();
             ProbeEntity probe = state.ProbeEntity;
-            Lay(probe, 1);
-            DALROVIKPoint p = From(probe, 2);
+            TestSupport.Lay(probe, 1);
+            DALROVIKPoint p = TestSupport.From(probe, 2);
             ProbeInstanceComm comm = Add(probe, new ProbeInstanceComm(probe.Map, p.X, p.Y));
             comm.ToggleActivation();
 
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             probe.Update(1f);
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             probe.Update(0.1f);
 
             Assert.Equal("Mission Complete!", state.EndPanel.TitleString);
@@ -116,7 +89,7 @@ namespace DALROVIK.Tests
             ProbeEntity probe = state.ProbeEntity;
             probe.Rover.AddToInventory("PROBE_RADAR", 1);
             probe.Rover.EquipUnequip(probe.Rover.Inventory.Last().Item, true);
-            DALROVIKPoint far = From(probe, 6);
+            DALROVIKPoint far = TestSupport.From(probe, 6);
             Assert.Equal(10, probe.Map.GetHitChance(far));
 
             state.Update(0, TestSupport.Press(DALROVIKKey.U), 0f);
@@ -135,7 +108,7 @@ namespace DALROVIK.Tests
 
             state.Update(0, TestSupport.Press(DALROVIKKey.S), 0f);
             Assert.True(state.StateShutDown);
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             state.Update(0, TestSupport.NoKey(), 0.1f);
             state.Update(0, TestSupport.NoKey(), 0.1f);
 
@@ -163,16 +136,16 @@ namespace DALROVIK.Tests
         {
             ProbePlayState state = NewGame();
             ProbeEntity probe = state.ProbeEntity;
-            List<DALROVIKPoint> tiles = Lay(probe, 2);
-            DALROVIKPoint p = From(probe, 3);
+            List<DALROVIKPoint> tiles = TestSupport.Lay(probe, 2);
+            DALROVIKPoint p = TestSupport.From(probe, 3);
             ProbeInstanceCamera camera = Add(probe, new ProbeInstanceCamera(probe.Map, p.X, p.Y));
             camera.ToggleActivation();
             camera.Energy = camera.MaxEnergy;
-            Turns(ProbeConsts.CAMERA_STRUCTURE_TURNS);
+            TestSupport.Turns(ProbeConsts.CAMERA_STRUCTURE_TURNS);
             Assert.Contains(camera, probe.Map.VisionSources);
 
             probe.Map.TakeDamage(tiles[0], 10);
-            Turns(ProbeConsts.CAMERA_STRUCTURE_TURNS);
+            TestSupport.Turns(ProbeConsts.CAMERA_STRUCTURE_TURNS);
             state.Update(0, TestSupport.Press(DALROVIKKey.S), 0f);
 
             Assert.DoesNotContain(camera, probe.Map.VisionSources);
@@ -184,9 +157,9 @@ namespace DALROVIK.Tests
         public void APulseIsLostWhenTheConduitAheadOfItBreaks()
         {
             ProbeEntity probe = NewGame().ProbeEntity;
-            List<DALROVIKPoint> tiles = Lay(probe, 3);
+            List<DALROVIKPoint> tiles = TestSupport.Lay(probe, 3);
             probe.Rover.Energy = 50;
-            Turns(RoverData.CoreSpeed);
+            TestSupport.Turns(RoverData.CoreSpeed);
             probe.Update(0.03f);
 
             probe.Map.TakeDamage(tiles[1], 10);
