@@ -80,5 +80,23 @@ namespace DALROVIK.Tests
             Assert.Equal(LoadedData.UI["STATIC"].GetFrame(0).Glyph, DALROVIKEngine.Console[0, 0].Glyph);
             Assert.Equal(LoadedData.UI["CURSOR"].GetFrame(0).Glyph, DALROVIKEngine.Console[5, 5].Glyph);
         }
+
+        [Fact]
+        public void TheLogPanelKeepsShowingTheNewestMessageOnceTheLogIsFull()
+        {
+            DALROVIKPanelStyle style = Start();
+            DALROVIKPanelLog log = new DALROVIKPanelLog(DALROVIKEngine.Console, new DALROVIKRect(0, 0, 30, 5), style);
+            log.AddTransition("Show", new DALROVIKPanelTransition(new DALROVIKRect(0, 0, 30, 5), new DALROVIKRect(0, 0, 30, 5),
+                DALROVIKPopupAnchor.Bottom, DALROVIKPopupStyle.None, 0.1f, true, true, DALROVIKTriggerTextEffect.None));
+            log.Transition("Show");
+            for (int i = 0; i < 110; i++)
+            {
+                DALROVIKEngine.TurnTracker.LogAction("m" + i, DALROVIKLogMessageType.Standard);
+                log.Update(1f);
+            }
+            log.UpdateConsole(0);
+
+            Assert.Contains("m109", TitleTests.Screen());
+        }
     }
 }

@@ -4,6 +4,7 @@
  * Takers that act again schedule themselves again. It also keeps the action log.
  */
 using System.Collections.Generic;
+using System.Linq;
 
 using DALROVIK.Instance;
 
@@ -25,6 +26,11 @@ namespace DALROVIK.Util
         public bool OnHold { get { return CurrentTurn < NextPlayerTurn; } }
 
         public List<KeyValuePair<string, DALROVIKLogMessageType>> Log { get; private set; }
+
+        /// <summary>
+        /// Goes up on every change to Log, whose length stays the same once it is full.
+        /// </summary>
+        public int LogChanges { get; private set; }
 
         public DALROVIKTemporal()
         {
@@ -56,19 +62,13 @@ namespace DALROVIK.Util
         {
             while (schedule.Count > 0)
             {
-                int due = -1;
-                foreach (int turn in schedule.Keys)
-                {
-                    due = turn;
-                    break;
-                }
-                if (due > CurrentTurn)
+                KeyValuePair<int, List<IKRLTurnTaker>> due = schedule.First();
+                if (due.Key > CurrentTurn)
                 {
                     return;
                 }
-                List<IKRLTurnTaker> takers = schedule[due];
-                schedule.Remove(due);
-                foreach (IKRLTurnTaker taker in takers)
+                schedule.Remove(due.Key);
+                foreach (IKRLTurnTaker taker in due.Value)
                 {
                     taker.TakeTurn(this);
                 }
@@ -79,6 +79,7 @@ namespace DALROVIK.Util
         {
             schedule.Clear();
             Log.Clear();
+            LogChanges++;
             CurrentTurn = 0;
             NextPlayerTurn = 0;
         }
@@ -86,6 +87,7 @@ namespace DALROVIK.Util
         public void LogAction(string message, DALROVIKLogMessageType type)
         {
             Log.Add(new KeyValuePair<string, DALROVIKLogMessageType>(message, type));
+            LogChanges++;
             if (Log.Count > LogLength)
             {
                 Log.RemoveAt(0);

@@ -39,8 +39,7 @@ namespace DALROVIK.Probe.Periphs
                 return;
             }
 
-            for (int ring = 0; ring <= radius; ring++)
-                ScanRing(center, ring, false);
+            ScanRings(center, 0, radius, false);
         }
 
         public void Update(float time)
@@ -51,21 +50,22 @@ namespace DALROVIK.Probe.Periphs
                 while (sweep.Elapsed >= RING_TIME && sweep.Ring <= sweep.Radius)
                 {
                     sweep.Elapsed -= RING_TIME;
-                    ScanRing(sweep.Center, sweep.Ring, true);
+                    ScanRings(sweep.Center, sweep.Ring, sweep.Ring, true);
                     sweep.Ring++;
                 }
             }
             sweeps.RemoveAll(s => s.Ring > s.Radius);
         }
 
-        // Scans the tiles whose distance from the center rounds to ring.
-        private void ScanRing(DALROVIKPoint center, int ring, bool flash)
+        // Scans the tiles whose distance from the center rounds to a ring from first to last.
+        private void ScanRings(DALROVIKPoint center, int first, int last, bool flash)
         {
-            for (int x = center.X - ring; x <= center.X + ring; x++)
+            for (int x = center.X - last; x <= center.X + last; x++)
             {
-                for (int y = center.Y - ring; y <= center.Y + ring; y++)
+                for (int y = center.Y - last; y <= center.Y + last; y++)
                 {
-                    if (!map.InBounds(x, y) || (int)System.Math.Round(map.GetDistance(center.X, center.Y, x, y)) != ring)
+                    int ring = (int)System.Math.Round(map.GetDistance(center.X, center.Y, x, y));
+                    if (!map.InBounds(x, y) || ring < first || ring > last)
                         continue;
 
                     map.MapTiles[x, y].Scan();

@@ -11,7 +11,7 @@ namespace DALROVIK.Console.Panels
 {
     public class DALROVIKPanelLog : DALROVIKPanelText
     {
-        int shownCount = -1;
+        int shownChanges = -1;
         int shownHeight = -1;
 
         public DALROVIKPanelLog(DALROVIKConsole parent, DALROVIKRect bounds, DALROVIKPanelStyle style)
@@ -23,9 +23,9 @@ namespace DALROVIK.Console.Panels
         {
             List<KeyValuePair<string, DALROVIKLogMessageType>> log = DALROVIKEngine.TurnTracker.Log;
             int height = Math.Max(margin.Height, 0);
-            if (log.Count != shownCount || height != shownHeight)
+            if (DALROVIKEngine.TurnTracker.LogChanges != shownChanges || height != shownHeight)
             {
-                shownCount = log.Count;
+                shownChanges = DALROVIKEngine.TurnTracker.LogChanges;
                 shownHeight = height;
                 fullText.Clear();
                 for (int i = Math.Max(log.Count - height, 0); i < log.Count; i++)

@@ -1,11 +1,10 @@
 /*
- * Base of the missiles that fly across a map. The flight follows a straight line of squares from
+ * Base of the missiles that fly across a map. The flight follows the map's Line of squares from
  * the start point to the end point; Start puts the missile on the first square, and each Update
  * moves it one square per Speed seconds that have passed. MovedThisRound and JustCompleted tell
  * what the last Update did; the missile goes inactive on reaching the end, and the map then shuts
  * it down.
  */
-using System;
 using System.Collections.Generic;
 using DALROVIK.Mapping;
 using DALROVIK.Util;
@@ -43,29 +42,7 @@ namespace DALROVIK.Instance.Missles
             Map = map;
             EndMapSpace = new DALROVIKPoint(end.X, end.Y);
             CurrentMapSpace = new DALROVIKPoint(start.X, start.Y);
-
-            // Bresenham line from start to end, both included
-            path = new List<DALROVIKPoint>();
-            int x = start.X, y = start.Y;
-            int dx = Math.Abs(end.X - x), dy = -Math.Abs(end.Y - y);
-            int sx = x < end.X ? 1 : -1, sy = y < end.Y ? 1 : -1;
-            int err = dx + dy;
-            path.Add(new DALROVIKPoint(x, y));
-            while (x != end.X || y != end.Y)
-            {
-                int e2 = 2 * err;
-                if (e2 >= dy)
-                {
-                    err += dy;
-                    x += sx;
-                }
-                if (e2 <= dx)
-                {
-                    err += dx;
-                    y += sy;
-                }
-                path.Add(new DALROVIKPoint(x, y));
-            }
+            path = map.Line(start.X, start.Y, end.X, end.Y);
         }
 
         public virtual void Start()

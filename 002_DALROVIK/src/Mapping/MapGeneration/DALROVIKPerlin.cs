@@ -4,6 +4,9 @@
  * and stay within -1..1 between them.
  */
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using DALROVIK.Util;
 
 namespace DALROVIK.Mapping.MapGeneration
 {
@@ -16,19 +19,8 @@ namespace DALROVIK.Mapping.MapGeneration
 
         public DALROVIKPerlin(int seed)
         {
-            Random rand = new Random(seed);
-            int[] p = new int[256];
-            for (int i = 0; i < 256; i++)
-            {
-                p[i] = i;
-            }
-            for (int i = 255; i > 0; i--)
-            {
-                int j = rand.Next(i + 1);
-                int t = p[i];
-                p[i] = p[j];
-                p[j] = t;
-            }
+            List<int> p = Enumerable.Range(0, 256).ToList();
+            new DALROVIKRandom(seed).Shuffle(p);
 
             perm = new int[512];
             for (int i = 0; i < 512; i++)

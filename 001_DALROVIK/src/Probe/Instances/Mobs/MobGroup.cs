@@ -2,7 +2,8 @@
  * Aliens that act together. The group takes a turn every `speed` turns of the turn tracker and
  * has each living member behave; dead members drop out of the group and lie where they fell.
  * Once stopped by RemoveMembers it takes no more turns. The helpers move members along their
- * paths, path them beside a target or out to the map's edge, and take those that left off the map.
+ * paths, path them beside a target or out to the map's edge, and take those that left off the map;
+ * LeaveWhen sends the whole group away for good.
  */
 using System;
 using System.Collections.Generic;
@@ -21,6 +22,9 @@ namespace DALROVIK.Probe.Instances.Mobs
         public MobManager Manager { get; private set; }
         public DALROVIKMap Map { get; private set; }
         public List<ProbeInstanceMob> Members { get; private set; }
+
+        // Set once the group has been sent to the map's edge.
+        protected bool Leaving { get; private set; }
 
         // Offsets around a target: the eight tiles beside it.
         protected List<DALROVIKPoint> points;
@@ -161,6 +165,22 @@ namespace DALROVIK.Probe.Instances.Mobs
                 }
                 if (!Map.Collision(end.X, end.Y))
                     Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), end, mob.Path);
+            }
+        }
+
+        // Until the group leaves: sends every member to the map's edge once go holds or a member has
+        // been hurt. From then on: takes the members that got there off the map.
+        protected void LeaveWhen(bool go)
+        {
+            if (Leaving)
+            {
+                LeaveMap(mob => mob.Path.Count == 0);
+            }
+            else if (go || Members.Exists(mob => mob.Dead || mob.Tag == -1))
+            {
+                Leaving = true;
+                foreach (ProbeInstanceMob mob in Members)
+                    PathToEdge(mob);
             }
         }
 

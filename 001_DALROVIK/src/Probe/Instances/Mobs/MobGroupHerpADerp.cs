@@ -16,7 +16,6 @@ namespace DALROVIK.Probe.Instances.Mobs
 
         // Group turns left to spend near the probe.
         private int wanderTimer;
-        private bool leaving;
 
         public MobGroupHerpADerp(MobManager manager, DALROVIKMap map, int speed, ProbeEntity e)
             : base(manager, map, speed)
@@ -27,7 +26,7 @@ namespace DALROVIK.Probe.Instances.Mobs
 
         public override void Behave(ProbeInstanceMob mob)
         {
-            if (!leaving && mob.Path.Count == 0)
+            if (!Leaving && mob.Path.Count == 0)
             {
                 DALROVIKPoint to = new DALROVIKPoint(
                     entity.Core.X + DALROVIKRand.Rand.Between(-NEAR, NEAR),
@@ -41,22 +40,10 @@ namespace DALROVIK.Probe.Instances.Mobs
 
         public override void TakeTurn(DALROVIKTemporal temporal)
         {
-            if (leaving)
-            {
-                LeaveMap(mob => mob.Path.Count == 0);
-            }
-            else
-            {
-                if (Members.Exists(mob => !mob.Dead && System.Math.Abs(mob.X - entity.Core.X) <= NEAR && System.Math.Abs(mob.Y - entity.Core.Y) <= NEAR))
-                    wanderTimer--;
+            if (!Leaving && Members.Exists(mob => !mob.Dead && System.Math.Abs(mob.X - entity.Core.X) <= NEAR && System.Math.Abs(mob.Y - entity.Core.Y) <= NEAR))
+                wanderTimer--;
 
-                if (wanderTimer <= 0 || Members.Exists(mob => mob.Dead || mob.Tag == -1))
-                {
-                    leaving = true;
-                    foreach (ProbeInstanceMob mob in Members)
-                        PathToEdge(mob);
-                }
-            }
+            LeaveWhen(wanderTimer <= 0);
 
             base.TakeTurn(temporal);
         }

@@ -18,7 +18,6 @@ namespace DALROVIK.Probe.Instances.Mobs
 
         // Group turns of study left.
         private int studyTimer;
-        private bool leaving;
 
         public MobGroupScience(MobManager manager, DALROVIKMap map, int speed, ProbeEntity e)
             : base(manager, map, speed)
@@ -30,7 +29,7 @@ namespace DALROVIK.Probe.Instances.Mobs
 
         public override void Behave(ProbeInstanceMob mob)
         {
-            if (!leaving && Beside(mob, target))
+            if (!Leaving && Beside(mob, target))
             {
                 if (target.CanActivate && target.Activated && DALROVIKRand.Rand.OneIn(3))
                 {
@@ -40,7 +39,7 @@ namespace DALROVIK.Probe.Instances.Mobs
                 return;
             }
 
-            if (!leaving && (mob.Path.Count == 0 || Map.Collision(mob.Path[0].X, mob.Path[0].Y)))
+            if (!Leaving && (mob.Path.Count == 0 || Map.Collision(mob.Path[0].X, mob.Path[0].Y)))
                 PathBeside(mob, target);
 
             Step(mob);
@@ -48,22 +47,10 @@ namespace DALROVIK.Probe.Instances.Mobs
 
         public override void TakeTurn(DALROVIKTemporal temporal)
         {
-            if (leaving)
-            {
-                LeaveMap(mob => mob.Path.Count == 0);
-            }
-            else
-            {
-                if (Members.Exists(mob => !mob.Dead && Beside(mob, target)))
-                    studyTimer--;
+            if (!Leaving && Members.Exists(mob => !mob.Dead && Beside(mob, target)))
+                studyTimer--;
 
-                if (studyTimer <= 0 || target.Dead || Members.Exists(mob => mob.Dead || mob.Tag == -1))
-                {
-                    leaving = true;
-                    foreach (ProbeInstanceMob mob in Members)
-                        PathToEdge(mob);
-                }
-            }
+            LeaveWhen(studyTimer <= 0 || target.Dead);
 
             base.TakeTurn(temporal);
         }

@@ -37,7 +37,7 @@ namespace DALROVIK.Probe.Instances.Structures
             {
                 ProbeInstanceStructure part = (ProbeInstanceStructure)user;
                 room = part.MaxEnergy - part.Energy - InFlight(part);
-                if (user.NeedsPower && room > 0)
+                if (part.NeedsPower && room > 0)
                     Send(Math.Min(RoverData.CoreToRoverPulse, room), part, part.AddEnergy);
             }
         }
@@ -45,7 +45,8 @@ namespace DALROVIK.Probe.Instances.Structures
         // Lights the conduits between the core and a connected rover.
         public override void HighlightPath()
         {
-            if (Probe != null && Probe.Rover.Connected)
+            // No path (null) when the rover is off the network.
+            if (Probe != null)
                 LightPath(Probe.Graph.FindPath(Position, Probe.Rover.Position));
         }
     }

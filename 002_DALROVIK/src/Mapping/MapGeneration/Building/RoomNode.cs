@@ -62,18 +62,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                 return false;
             }
             flockMoves++;
-            bool moved = false;
-            if (dx != 0 && InMap(Bounds.X + dx, Bounds.Y))
-            {
-                Bounds.X += dx;
-                moved = true;
-            }
-            if (dy != 0 && InMap(Bounds.X, Bounds.Y + dy))
-            {
-                Bounds.Y += dy;
-                moved = true;
-            }
-            return moved;
+            return Move(dx, dy, InMap);
         }
 
         /// <summary>
@@ -81,7 +70,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         /// </summary>
         public bool Smoosh(DALROVIKPoint direction, List<RoomNode> nodes)
         {
-            return Step(direction.X, direction.Y, nodes);
+            return Move(direction.X, direction.Y, (x, y) => Free(x, y, nodes));
         }
 
         /// <summary>
@@ -89,18 +78,21 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         /// </summary>
         public bool Center(DALROVIKPoint target, List<RoomNode> nodes)
         {
-            return Step(Math.Sign(target.X - Bounds.Center.X), Math.Sign(target.Y - Bounds.Center.Y), nodes);
+            return Move(Math.Sign(target.X - Bounds.Center.X), Math.Sign(target.Y - Bounds.Center.Y), (x, y) => Free(x, y, nodes));
         }
 
-        private bool Step(int dx, int dy, List<RoomNode> nodes)
+        /// <summary>
+        /// Moves one tile along each non-zero axis, X first, where allowed accepts the new position.
+        /// </summary>
+        private bool Move(int dx, int dy, Func<int, int, bool> allowed)
         {
             bool moved = false;
-            if (dx != 0 && Free(Bounds.X + dx, Bounds.Y, nodes))
+            if (dx != 0 && allowed(Bounds.X + dx, Bounds.Y))
             {
                 Bounds.X += dx;
                 moved = true;
             }
-            if (dy != 0 && Free(Bounds.X, Bounds.Y + dy, nodes))
+            if (dy != 0 && allowed(Bounds.X, Bounds.Y + dy))
             {
                 Bounds.Y += dy;
                 moved = true;
