@@ -1,7 +1,7 @@
 /*
  * The leaderboards against the score-server stand-in (stubs/score_server.py, started on a free
- * port and reached as the game's proxy): the title's [l] panel, the panel with no server, and the
- * lists HighScoreList reads from the stand-in.
+ * port and reached as the game's proxy): the title's [l] panel, the panel after a submit, the
+ * panel with no server, and the lists HighScoreList reads from the stand-in.
  */
 using System;
 using System.Diagnostics;
@@ -81,6 +81,22 @@ namespace DALROVIK.Tests
 
                 TitleTests.Frames(game, 20, Escape);
                 Assert.Null(((TitleState)game.State).ScorePanel);
+            }
+        }
+
+        [Fact]
+        public void AfterASubmitTheLeaderboardsListTheServersEntriesAndThePlayersOwn()
+        {
+            using (new ScoreServer())
+            {
+                int postId = ScoreServer.Post("vo", "zed", true, 0, 1125);
+                DALROVIKProbeGame game = TitleTests.NewGame();
+
+                ((TitleState)game.State).LaunchTopScores(postId);
+                TitleTests.Frames(game);
+                string screen = TitleTests.Screen();
+                Assert.Contains("1 vo of zed", screen);
+                Assert.Contains("you vo of zed", screen);
             }
         }
 

@@ -43,7 +43,7 @@ namespace DALROVIK.Probe.UI
                         new ProbeKeyboardInput();
                     AddText("move    " + Keys("MoveNW", "MoveN", "MoveNE", "MoveW", "MoveE", "MoveSW", "MoveS", "MoveSE"));
                     AddText("wait    " + Keys("MoveWait"));
-                    AddText("run     " + Keys("MoveNWLots", "MoveNLots", "MoveNELots", "MoveWLots", "MoveELots", "MoveSWLots", "MoveSLots", "MoveSELots"));
+                    AddText("cursor  " + Keys("MoveNWLots", "MoveNLots", "MoveNELots", "MoveWLots", "MoveELots", "MoveSWLots", "MoveSLots", "MoveSELots") + " 5 steps");
                     AddText("build   " + Keys("BuildN", "BuildW", "BuildS", "BuildE"));
                     AddText("unbuild " + Keys("UnbuildN", "UnbuildW", "UnbuildS", "UnbuildE"));
                     AddText("menu    " + Keys("MenuBuild") + " build  " + Keys("MenuFire") + " fire");
