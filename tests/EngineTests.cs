@@ -1,8 +1,14 @@
 /*
- * Engine start-up (settings, data and console from the shipped files) and game-state switching.
+ * Engine start-up (settings, data and console from the shipped files), game-state switching,
+ * sound and key presses.
  */
+using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using DALROVIK.Audio;
 using DALROVIK.GameData;
+using DALROVIK.Input;
+using OpenTK.Audio.OpenAL;
 using Xunit;
 
 namespace DALROVIK.Tests
@@ -55,6 +61,38 @@ namespace DALROVIK.Tests
             Assert.Equal(1, first.CleanUps);
             Assert.NotSame(first, game.State);
             Assert.Equal("One", game.State.Name);
+        }
+
+        [Fact]
+        public void AStoppedLoopingSoundStaysStoppedAndMusicCanBeTurnedOffBeforeItLoads()
+        {
+            TestSupport.Init();
+            DALROVIKEngine.Settings.PlayMusic = false;
+            DALROVIKEngine.SoundPlayer.UpdateSettings();
+
+            string wav = DALROVIKEngine.Settings.CurrentAudioPath + "ambient.wav";
+            using (File.OpenRead(wav))
+            {
+                // The file is open elsewhere; the sound still loads.
+                DALROVIKSound sound = new DALROVIKSound(wav);
+                sound.Play(true);
+                sound.Stop();
+                sound.Update();
+
+                int source = (int)typeof(DALROVIKSound).GetField("source", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(sound);
+                AL.GetSource(source, ALGetSourcei.SourceState, out int state);
+                Assert.NotEqual((int)ALSourceState.Playing, state);
+                sound.Dispose();
+            }
+        }
+
+        [Fact]
+        public void APressFindsItsBindingInAHashSetWhateverTheLockKeys()
+        {
+            HashSet<DALROVIKKeyPress> bindings = new HashSet<DALROVIKKeyPress> { new DALROVIKKeyPress(DALROVIKKey.A, shift: true) };
+
+            Assert.Contains(new DALROVIKKeyPress(DALROVIKKey.A, false, true, false, false, true, true, false), bindings);
+            Assert.DoesNotContain(new DALROVIKKeyPress(DALROVIKKey.A), bindings);
         }
     }
 }

@@ -72,6 +72,30 @@ namespace DALROVIK.Tests
             Assert.Equal(24 * LoadedData.TemplateFile.TemplateHeight, city.Height);
             Assert.All(Tiles(city), t => Assert.NotNull(t.TerrainTile));
             Assert.Contains(Tiles(gen.Map), t => t.TerrainTile.Definition.Id == "MAPGEN_ROAD");
+
+            // A reset starts the generation over.
+            gen.Reset();
+            Assert.False(gen.DoneWithTemplate);
+            for (int i = 0; i < 200 && !gen.DoneWithTemplate; i++)
+            {
+                gen.GenerateStep();
+            }
+            Assert.Contains(Tiles(gen.Map), t => t.TerrainTile.Definition.Id == "MAPGEN_ROAD");
+        }
+
+        [Fact]
+        public void RotatingSpacesTurnsANonSquareArrayIntoNewCopies()
+        {
+            TestSupport.Init();
+            DALROVIKMap map = new DALROVIKMap(3, 2);
+            map.MapTiles[2, 0].TerrainTile.Data = 5;
+
+            DALROVIKMapSpace[,] turned = DALROVIKMapSpace.RotateArray(map.MapTiles, DALROVIKDirection.W);
+
+            Assert.Equal(new[] { 2, 3 }, new[] { turned.GetLength(0), turned.GetLength(1) });
+            Assert.Equal(5, turned[0, 0].TerrainTile.Data);
+            Assert.NotEqual(turned[0, 0].TerrainTile, turned[1, 0].TerrainTile);
+            Assert.NotEqual(map.MapTiles[2, 0].TerrainTile, turned[0, 0].TerrainTile);
         }
 
         [Fact]

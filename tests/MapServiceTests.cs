@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DALROVIK.GameData;
 using DALROVIK.GameData.Objects;
 using DALROVIK.Instance;
 using DALROVIK.Mapping;
@@ -34,6 +35,10 @@ namespace DALROVIK.Tests
             Assert.Equal(new DALROVIKPoint(8, 2), path[path.Count - 1]);
             Assert.DoesNotContain(path, p => p.X == 5 && p.Y < 10);
             Assert.Contains(path, p => p.X == 5 && p.Y >= 10);
+
+            // A straight line ends before the wall.
+            Assert.Equal(new DALROVIKPoint(4, 2), map.GetPathAlongLine(2, 2, 8, 2)[2]);
+            Assert.Equal(3, map.GetPathAlongLine(2, 2, 8, 2).Count);
         }
 
         [Fact]
@@ -46,8 +51,27 @@ namespace DALROVIK.Tests
             map.CalcVisibility();
 
             Assert.True(map.MapTiles[4, 2].Visible);
+            Assert.True(map.MapTiles[2, 2].Visible);
             Assert.False(map.MapTiles[7, 2].Visible);
             Assert.False(map.MapTiles[2, 11].Lit);
+        }
+
+        [Fact]
+        public void SpacesDrawTheirStaticInABlackOutAndTheirScanMarkForAMobNeverSeenThere()
+        {
+            DALROVIKMap map = WalledMap();
+            LoadedData.GenerateUITiles(DALROVIKColor.Blue);
+            DALROVIKMapSpace space = map.MapTiles[1, 0];
+
+            space.Scan();
+            space.Seen = true;
+            map.PlaceMob(1, 0, new DALROVIKInstanceMob(map, new DALROVIKMobDefinition(), 1, 0));
+            map.Entites.Update(0f);
+            Assert.Equal(LoadedData.UI["SCAN_OPEN"].GetFrame(0).Glyph, space.GetSpriteFrame(0).Glyph);
+
+            map.BlackOut = true;
+            space.DefaultGlyph = "BLANK";
+            Assert.Equal("BLANK", space.GetSpriteFrame(1).Glyph);
         }
 
         [Fact]

@@ -3,6 +3,7 @@
  * ends, a last act leaves blank the cells the panel gives up, and the map panel draws with no
  * transition at all.
  */
+using System.Collections.Generic;
 using DALROVIK.Console.Panels;
 using DALROVIK.GameData;
 using DALROVIK.Mapping;
@@ -79,6 +80,27 @@ namespace DALROVIK.Tests
             // Unseen spaces show static; the look cursor sits at the map centre, 15 - 10 = 5.
             Assert.Equal(LoadedData.UI["STATIC"].GetFrame(0).Glyph, DALROVIKEngine.Console[0, 0].Glyph);
             Assert.Equal(LoadedData.UI["CURSOR"].GetFrame(0).Glyph, DALROVIKEngine.Console[5, 5].Glyph);
+
+            // Scrolled near the map's right edge, only the map's own columns are drawn.
+            panel.XAnchor = 25;
+            DALROVIKEngine.Console[9, 0].Glyph = "X";
+            panel.Map.Draw(DALROVIKEngine.Console, panel, 0, false);
+            Assert.Equal(LoadedData.UI["STATIC"].GetFrame(0).Glyph, DALROVIKEngine.Console[4, 0].Glyph);
+            Assert.Equal("X", DALROVIKEngine.Console[9, 0].Glyph);
+        }
+
+        [Fact]
+        public void ABakedTemplateIsDrawnFromItsFirstRow()
+        {
+            DALROVIKPanelStyle style = Start();
+            DALROVIKPanelText panel = new DALROVIKPanelText(DALROVIKEngine.Console, new DALROVIKRect(0, 0, 10, 10), style);
+            panel.Bake(2, 2, new List<string> { "#.", "*." }, "UI_BAKE", "UI_BAKE_HIGHLIGHT");
+
+            panel.Clear();
+            panel.UpdateConsole(0);
+
+            Assert.Equal(LoadedData.UI["UI_BAKE"].GetFrame(0).Glyph, DALROVIKEngine.Console[2, 2].Glyph);
+            Assert.Equal(LoadedData.UI["UI_BAKE_HIGHLIGHT"].GetFrame(0).Glyph, DALROVIKEngine.Console[2, 3].Glyph);
         }
 
         [Fact]

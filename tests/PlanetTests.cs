@@ -5,6 +5,7 @@ using System.Linq;
 using DALROVIK.GameStates;
 using DALROVIK.Mapping;
 using DALROVIK.Probe;
+using DALROVIK.Probe.Map;
 using DALROVIK.Probe.PlanetDefs;
 using Xunit;
 
@@ -27,6 +28,19 @@ namespace DALROVIK.Tests
         {
             Assert.Equal(Planet("Kepler"), Planet("Kepler"));
             Assert.NotEqual(Planet("Kepler"), Planet("Gliese"));
+        }
+
+        // A desert planet is the only kind with no water and a single kind of tree.
+        [Fact]
+        public void SomePlanetNamesGiveADesert()
+        {
+            Assert.Contains(Enumerable.Range(0, 20), i =>
+            {
+                ProbePlayState state = TestSupport.NewGame("Kepler", "Planet" + i);
+                PlanetDefinition def = state.ProbeEntity.PlanetDef;
+                state.CleanUp();
+                return def.Trees.Count == 1 && !def.Walls.Contains("ALIEN_WATER");
+            });
         }
     }
 }

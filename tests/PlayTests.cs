@@ -92,6 +92,13 @@ namespace DALROVIK.Tests
             Key(play, D, shift: true);
             Assert.Equal(x, rover.X);
             Assert.Equal("Not enough conduit!", DALROVIKEngine.TurnTracker.Log.Last().Key);
+
+            // Too little energy to lay it: the conduit stays in the inventory.
+            rover.AddToInventory("PROBE_CONDUIT", 1);
+            rover.Energy = 1;
+            Key(play, D, shift: true);
+            Assert.Equal(x, rover.X);
+            Assert.Equal(1, Count(rover, "PROBE_CONDUIT"));
         }
 
         [Fact]

@@ -8,6 +8,7 @@ using DALROVIK.GameStates;
 using DALROVIK.Input;
 using DALROVIK.Probe;
 using DALROVIK.Probe.Instances;
+using DALROVIK.Probe.Instances.Graphing;
 using DALROVIK.Probe.Instances.Structures;
 using DALROVIK.Probe.PlanetDefs;
 using DALROVIK.Util;
@@ -148,9 +149,22 @@ namespace DALROVIK.Tests
             TestSupport.Turns(ProbeConsts.CAMERA_STRUCTURE_TURNS);
             state.Update(0, TestSupport.Press(DALROVIKKey.S), 0f);
 
+            Assert.DoesNotContain(camera, probe.SolidStructures);
             Assert.DoesNotContain(camera, probe.Map.VisionSources);
             Assert.False(probe.Rover.Connected);
             Assert.Contains(DALROVIKEngine.TurnTracker.Log, e => e.Key == "DISCONNECTED FROM CORE!");
+        }
+
+        [Fact]
+        public void RemovingTheRootPartTakesEveryPartOffTheGraph()
+        {
+            ProbeEntity probe = NewGame().ProbeEntity;
+            TestSupport.Lay(probe, 2);
+            ProbeGraph graph = probe.Graph;
+
+            graph.RemoveSingleNode(probe.Core.InstanceId);
+
+            Assert.Empty(graph.Nodes);
         }
 
         [Fact]

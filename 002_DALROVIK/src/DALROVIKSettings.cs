@@ -157,7 +157,6 @@ namespace DALROVIK
                 }
 
                 // Computed after GameData is read so that it points into the active data folder.
-                // It is only set when the file exists.
                 TextureAtlasPath = CurrentDataPath + TileFile;
 
                 game = rootNode.SelectSingleNode("Screen");
@@ -166,13 +165,19 @@ namespace DALROVIK
                     XmlNode tmpNode = game.SelectSingleNode("ScreenWidth");
                     if (tmpNode != null)
                     {
-                        int.TryParse(tmpNode.InnerText, out ScreenTileWidth);
+                        if (!int.TryParse(tmpNode.InnerText, out ScreenTileWidth))
+                        {
+                            ScreenTileWidth = 50;
+                        }
                     }
 
                     tmpNode = game.SelectSingleNode("ScreenHeight");
                     if (tmpNode != null)
                     {
-                        int.TryParse(tmpNode.InnerText, out ScreenTileHeight);
+                        if (!int.TryParse(tmpNode.InnerText, out ScreenTileHeight))
+                        {
+                            ScreenTileHeight = 40;
+                        }
                     }
                 }
 
@@ -216,6 +221,7 @@ namespace DALROVIK
             else
             {
                 SaveSettings();
+                TextureAtlasPath = CurrentDataPath + TileFile;
             }
 
             // Runs on both branches, so the active data folder exists after every load.

@@ -120,7 +120,7 @@ namespace DALROVIK.GameStates
                     DALROVIKTriggerTextEffect.Repeat));
 
                 CreditPanel.AddTransition("Collapse", new DALROVIKPanelTransition(
-                    new DALROVIKRect(8, 8, DALROVIKEngine.Console.TilesWide - 16, DALROVIKEngine.Console.TilesHigh - 16),
+                    new DALROVIKRect(12, 20, DALROVIKEngine.Console.TilesWide - 24, DALROVIKEngine.Console.TilesHigh - 40),
                     new DALROVIKRect(DALROVIKEngine.Console.TilesWide / 2 - 1, DALROVIKEngine.Console.TilesHigh / 2 - 1, 2, 2),
                     DALROVIKPopupAnchor.Top,
                     DALROVIKPopupStyle.Up,

@@ -32,7 +32,7 @@ namespace DALROVIK.Audio
                 buffer = AL.GenBuffer();
                 source = AL.GenSource();
 
-                soundData = this.LoadWave(File.Open(fileName, FileMode.Open), out channels, out bitsPerSample, out sampleRate);
+                soundData = this.LoadWave(File.OpenRead(fileName), out channels, out bitsPerSample, out sampleRate);
 
                 ALFormat soundFormat = ALFormat.Mono16;
                 switch (channels)
@@ -79,6 +79,7 @@ namespace DALROVIK.Audio
                 AL.GetSource(source, ALGetSourcei.SourceState, out state);
                 if(state == (int)ALSourceState.Playing)
                     AL.SourceStop(source);
+                playing = false;
             }
         }
         

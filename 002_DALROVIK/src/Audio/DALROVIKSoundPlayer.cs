@@ -97,7 +97,7 @@ namespace DALROVIK.Audio
 		{
 			if (DALROVIKEngine.OpenAL)
 			{
-				Ambient.Stop();
+				if (Ambient != null) Ambient.Stop();
 			}
 		}
 
@@ -120,6 +120,7 @@ namespace DALROVIK.Audio
 				{
 					if (soundPair.Value != null) soundPair.Value.Dispose();
 				}
+				if (Ambient != null) Ambient.Dispose();
 				
 				OpenTK.Audio.AudioContext ac = (OpenTK.Audio.AudioContext)AC;
 				// The context is released after the sounds are disposed.

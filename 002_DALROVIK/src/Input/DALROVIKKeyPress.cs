@@ -1,10 +1,9 @@
 /*
  * Holds one key press as values fixed at construction and derives everything else from them. Char
  * turns the key and the Shift, CapsLock and NumLock states into a typed character using a fixed
- * table that never looks at the active keyboard layout. ToString builds a prefixed text form, and
- * GetHashCode is taken from that text. The == and != operators and Equals compare the key and the
- * Alt, Shift, Control and Repeating flags, so two presses that differ only in lock states are
- * treated as the same binding.
+ * table that never looks at the active keyboard layout. ToString builds a prefixed text form. The
+ * == and != operators, Equals and GetHashCode use the key and the Alt, Shift, Control and
+ * Repeating flags, so two presses that differ only in lock states are treated as the same binding.
  */
 using OpenTK.Input;
 using System;
@@ -262,13 +261,12 @@ namespace DALROVIK.Input
 		}
 
 		/// <summary>
-		/// Returns the hascode of the ToString() method
+		/// Returns a hashcode of the values Equals compares
 		/// </summary>
 		public override int GetHashCode()
 		{
-			// The hash is taken from the text form, so it covers every flag that ToString prints,
-			// including the lock states.
-			return this.ToString().GetHashCode();
+			// The lock states are left out, as in Equals, so equal presses hash alike.
+			return ((int)Key << 4) | (Alt ? 1 : 0) | (Shift ? 2 : 0) | (Control ? 4 : 0) | (Repeating ? 8 : 0);
 		}
 	}
 }

@@ -85,6 +85,10 @@ namespace DALROVIK.Instance
 
 		public DALROVIKInstance(DALROVIKInstance copy)
 		{
+			// A copy is a new instance, so it takes the next id, and keeps the original's data byte.
+			instanceId = idCounter++;
+			instanceData = copy.instanceData;
+
 			// Save the definition.
 			instanceDefinition = copy.instanceDefinition;
 			// Copies the current health, not the maximum, so a damaged instance stays damaged in

@@ -355,7 +355,7 @@ namespace DALROVIK.Mapping
 				mapX = x + mapPanel.XAnchor;
 				for (int y = 0; y < mapPanel.Bounds.Height; y++)
 				{
-					if (x < Width && y < Height)
+					if (mapX < Width && y + mapPanel.YAnchor < Height)
 					{
 						screenY = y + mapPanel.Bounds.Y;
 						mapY = y + mapPanel.YAnchor;
@@ -773,6 +773,10 @@ namespace DALROVIK.Mapping
 						err = err + dx;
 						yOrigin = yOrigin + sy;
 					}
+				}
+				else
+				{
+					break;
 				}
 			}
 

@@ -305,7 +305,7 @@ namespace DALROVIK.Mapping
 
             if(map.BlackOut == true)
             {
-                int ofs = (animationOffset + DefaultData) % LoadedData.UI["STATICSTATIC"].Frames.Count;
+                int ofs = (animationOffset + DefaultData) % LoadedData.UI[DefaultGlyph].Frames.Count;
                 frame = LoadedData.UI[DefaultGlyph].Frames[(byte)ofs].Clone();
             }
             else
@@ -369,7 +369,7 @@ namespace DALROVIK.Mapping
                     }
                     else
                     {
-                        frame = lastSeen.Clone();
+                        frame = lastSeen != null ? lastSeen.Clone() : LoadedData.UI[lastScanChar].Frames[0].Clone();
                     }
 
                     if (frame != null)
@@ -481,8 +481,6 @@ namespace DALROVIK.Mapping
                 {
                     frame.BackColor = this.Effect.GetColor();
                 }
-
-                frame.BackColor = this.Effect.GetColor();
             }
 
             if (frame == null)
@@ -698,11 +696,11 @@ namespace DALROVIK.Mapping
             switch (rotate)
             {
                 case DALROVIKDirection.W:
-                    DALROVIKMapSpace.Transpose(noob);
+                    noob = DALROVIKMapSpace.Transpose(noob);
                     DALROVIKMapSpace.ReverseRows(noob);
                     break;
                 case DALROVIKDirection.E:
-                    DALROVIKMapSpace.Transpose(noob);
+                    noob = DALROVIKMapSpace.Transpose(noob);
                     DALROVIKMapSpace.ReverseColumns(noob);
                     break;
                 case DALROVIKDirection.S:
@@ -736,20 +734,18 @@ namespace DALROVIK.Mapping
         /// Transpose an array
         /// </summary>
         /// <param name="array">Array to transpose</param>
-        public static void Transpose(DALROVIKMapSpace[,] array)
+        /// <returns>The transposed array, its sides swapped</returns>
+        public static DALROVIKMapSpace[,] Transpose(DALROVIKMapSpace[,] array)
         {
+            DALROVIKMapSpace[,] transposed = new DALROVIKMapSpace[array.GetLength(1), array.GetLength(0)];
             for (int row = 0; row < array.GetLength(0); ++row)
             {
                 for (int col = 0; col < array.GetLength(1); ++col)
                 {
-                    if (row < col)
-                    {
-                        DALROVIKMapSpace tmp = array[row, col];
-                        array[row, col] = array[col, row];
-                        array[col, row] = tmp;
-                    }
+                    transposed[col, row] = array[row, col];
                 }
             }
+            return transposed;
         }
 
         /// <summary>

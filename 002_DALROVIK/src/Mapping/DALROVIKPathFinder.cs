@@ -10,7 +10,7 @@ namespace DALROVIK.Mapping
 	{
 		private Point TraceLine(DALROVIKMap Map, DALROVIKEffect effect, Point origin, int x2, int y2, int rangeLimit)
 		{
-			System.Drawing.Point lastValid = new System.Drawing.Point (x2, y2);
+			System.Drawing.Point lastValid = new System.Drawing.Point (origin.X, origin.Y);
 
 			int x = 0;
 			int y = 0;

@@ -147,7 +147,7 @@ namespace DALROVIK.Util
         /// <returns>a randomly picked color with alpha 255</returns>
         public DALROVIKColor RandomColor()
         {
-            return new DALROVIKColor(Rand.Next(0, 255), Rand.Next(0, 255), Rand.Next(0, 255), (byte)255);
+            return new DALROVIKColor(Rand.Next(0, 256), Rand.Next(0, 256), Rand.Next(0, 256), (byte)255);
         }
 
         /// <summary>

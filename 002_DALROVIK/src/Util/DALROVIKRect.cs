@@ -176,8 +176,8 @@ namespace DALROVIK.Util
 
         public override bool Equals(object obj)
         {
-            var other = (DALROVIKRect)obj;
-            return other.X == X && other.Y == Y && other.Width == Width && other.Height == Height;
+            var other = obj as DALROVIKRect;
+            return other != null && other.X == X && other.Y == Y && other.Width == Width && other.Height == Height;
         }
 
         public override string ToString()

@@ -550,6 +550,7 @@ namespace DALROVIK.Probe.Instances
             Conduits.Clear();
             Structures.Clear();
             EnergyUsers.Clear();
+            SolidStructures.Clear();
 
             Map.MapTiles[Core.X, Core.Y].AlwaysVisible = true;
             CheckIfConnectionNeeded(Core.X + 1, Core.Y);

@@ -78,7 +78,7 @@ namespace DALROVIK.Probe.Map
             colorScheme = PlanetData.ColorSchemes[rand.Index(PlanetData.ColorSchemes.Count)].Clone();
             if (DALROVIKEngine.DebugMode) { System.Console.WriteLine(colorScheme.ColorSchemeName); }
 
-            planetType = (PlanetType)rand.Between(0, 1);
+            planetType = (PlanetType)rand.Between(0, 2);
             if (DALROVIKEngine.DebugMode) { System.Console.WriteLine(planetType.ToString()); }
 
             GenerateTerrain();
@@ -349,8 +349,8 @@ namespace DALROVIK.Probe.Map
             DALROVIKGenerationFunction randomFuncC = new DALROVIKGenerationFunction(DALROVIKMapGenFunctionType.Perlin, planetSeed + 3);
             randomFuncC.Scale = 0.2f;
 
-            randomFuncB.TargetMin = 0.0f;
-            randomFuncB.TargetMax = 1.0f;
+            randomFuncC.TargetMin = 0.0f;
+            randomFuncC.TargetMax = 1.0f;
 
             DALROVIKGenerationFunction darkFog = new DALROVIKGenerationFunction(DALROVIKMapGenFunctionType.Perlin, planetSeed + 4);
             darkFog.Scale = 0.2f;

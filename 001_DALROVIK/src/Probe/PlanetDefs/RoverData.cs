@@ -255,7 +255,7 @@ namespace DALROVIK.Probe.PlanetDefs
             battery.Name = "Battery";
             battery.Description = "Can be built to greatly increase power storage capacity.";
             battery.SpriteMode = DALROVIKSpriteMode.SIMPLE;
-            battery.Frames.Add(0, new DALROVIKSpriteFrame("MALE", DALROVIKColor.White.ToHex(), "#FF000000"));
+            battery.Frames.Add(0, new DALROVIKSpriteFrame("IDENTICAL", DALROVIKColor.White.ToHex(), "#FF000000"));
             battery.Buildable = true;
             battery.Usable = true;
             LoadedData.Items.Add(battery.Id, battery);

@@ -25,7 +25,7 @@ namespace DALROVIK.Probe.Scoring
                 foreach (XmlNode scoreData in scoreLists)
                 {
                     XmlNodeList scores = scoreData.SelectNodes("SCORE");
-                    string s = scoreData.Attributes["ID"].Value.ToString();
+                    string s = scoreData.Attributes["ID"]?.Value;
 
                     if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "PERSONAL_WAR")
                     {

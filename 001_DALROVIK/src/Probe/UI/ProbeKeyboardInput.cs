@@ -98,6 +98,7 @@ namespace DALROVIK.Probe.UI
                     case DALROVIKKey.G: return "G";
                     case DALROVIKKey.H: return "H";
                     case DALROVIKKey.I: return "I";
+                    case DALROVIKKey.J: return "J";
                     default: return "?";                        
                 }
             }
@@ -114,6 +115,7 @@ namespace DALROVIK.Probe.UI
                     case DALROVIKKey.G: return "g";
                     case DALROVIKKey.H: return "h";
                     case DALROVIKKey.I: return "i";
+                    case DALROVIKKey.J: return "j";
                     default: return "?";               
                 }
             }
@@ -767,7 +769,10 @@ namespace DALROVIK.Probe.UI
                                             if (this.ProbeEntity.Rover.TakeOneIfAvailable("PROBE_CONDUIT"))
                                             {
                                                 if (this.ProbeEntity.Rover.UseEnergy(2) == false)
+                                                {
+                                                    this.ProbeEntity.Rover.AddToInventory("PROBE_CONDUIT", 1);
                                                     return;
+                                                }
 
                                                 this.ProbeEntity.Rover.X += dx;
                                                 this.ProbeEntity.Rover.Y += dy;

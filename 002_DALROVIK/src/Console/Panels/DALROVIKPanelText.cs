@@ -268,7 +268,7 @@ namespace DALROVIK.Console.Panels
 							spriteData = 0;
 						}
 					} else {
-						if (Baked.Count > 0 && x >= XBakeOffset && x < XBakeOffset + Baked [0].Length && y > YBakeOffset && y < YBakeOffset + Baked.Count) {
+						if (Baked.Count > 0 && x >= XBakeOffset && x < XBakeOffset + Baked [0].Length && y >= YBakeOffset && y < YBakeOffset + Baked.Count) {
 							char bakedChar = Baked [y - YBakeOffset] [x - XBakeOffset];
 							if (bakedChar == '#') {
 								sprite = LoadedData.UI [bakeSprite];

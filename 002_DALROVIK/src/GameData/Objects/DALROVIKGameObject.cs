@@ -36,6 +36,12 @@ namespace DALROVIK.GameData.Objects
         public override DALROVIKObject Clone()
         {
             DALROVIKGameObject noob = new DALROVIKGameObject();
+            noob.Id = Id;
+            noob.ObjectType = ObjectType;
+            noob.DeadFrame = DeadFrame?.Clone();
+            noob.ScannedName = ScannedName;
+            noob.ScannedDescription = ScannedDescription;
+            noob.AlwaysVisible = AlwaysVisible;
             noob.objectName = objectName;
             noob.objectDescription = objectDescription;
             noob.objectSpriteMode = objectSpriteMode;

@@ -41,6 +41,11 @@ namespace DALROVIK.GameData.Objects
         public virtual DALROVIKObject Clone()
         {
             DALROVIKObject noob = new DALROVIKObject();
+            noob.Id = Id;
+            noob.objectType = objectType;
+            noob.DeadFrame = DeadFrame?.Clone();
+            noob.ScannedName = ScannedName;
+            noob.ScannedDescription = ScannedDescription;
             noob.objectName = objectName;
             noob.objectDescription = objectDescription;
             noob.objectSpriteMode = objectSpriteMode;

@@ -30,7 +30,7 @@ namespace DALROVIK.GameData.Objects
 
         public override int GetHashCode()
         {
-            return this.spawnItem.GetHashCode();
+            return this.spawnChance.GetHashCode();
         }
 
         public int CompareTo( object obj )

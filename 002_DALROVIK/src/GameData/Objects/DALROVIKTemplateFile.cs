@@ -39,7 +39,7 @@ namespace DALROVIK.GameData.Objects
 
 		public void CompileTemplates()
 		{
-			Bitmap templates = new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(this.templateFileName)));
+			using Bitmap templates = new Bitmap(new System.IO.MemoryStream(System.IO.File.ReadAllBytes(this.templateFileName)));
 			foreach (DALROVIKTemplate template in this.roadTemplates.Values)
 			{
 				template.Compile(templates, templateWidth, templateHeight);

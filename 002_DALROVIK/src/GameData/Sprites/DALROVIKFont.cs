@@ -255,7 +255,8 @@ namespace DALROVIK.GameData.Sprites
         /// <summary>
         /// Parses each string in text as one row starting at (x, y) and appends one DALROVIKString per
         /// row to the caller's list. maxHeight caps the number of rows, and maxWidth caps curX, an
-        /// absolute column. Spaces advance the column without adding a character.
+        /// absolute column. Spaces advance the column without adding a character. A highlight left
+        /// open at the end of a row goes on into the next row, up to its "{#}".
         /// </summary>
         public void PrintLines(int x, int y, List<string> text, DALROVIKColor color, DALROVIKColor backColor, List<DALROVIKString> strings, int maxHeight=int.MaxValue, int maxWidth=int.MaxValue)
         {
@@ -276,7 +277,8 @@ namespace DALROVIK.GameData.Sprites
                 result = new DALROVIKString();
                 line = lines[0];
                 curX = x;
-                state = ParserState.Normal;
+                if (state != ParserState.Highlight)
+                    state = ParserState.Normal;
                 while (line.Length > 0 && curX < maxWidth)
                 {
                     switch (state)
@@ -288,16 +290,16 @@ namespace DALROVIK.GameData.Sprites
                         case ParserState.HighlighColor:
                             if (line[0] == '#')
                             {
-                                realColor = line.Substring(0, 7);
-                                line = line.Substring(7);
-                                while(line[0] == '|')
+                                realColor = line.Substring(0, Math.Min(7, line.Length));
+                                line = line.Substring(realColor.Length);
+                                while(line.Length > 0 && line[0] == '|')
                                 {
                                     line = line.Substring(1);
                                 }
-                                if (line[0] == '#')
+                                if (line.Length > 0 && line[0] == '#')
                                 {
-                                    realBackColor = line.Substring(0, 7);
-                                    line = line.Substring(7);
+                                    realBackColor = line.Substring(0, Math.Min(7, line.Length));
+                                    line = line.Substring(realBackColor.Length);
                                 }
                                 while (line.Length > 0 && line[0] != '}')
                                 {
@@ -312,10 +314,10 @@ namespace DALROVIK.GameData.Sprites
                             break;
                         case ParserState.Normal:
                         case ParserState.Highlight:
-                            // "{#}" ends a highlight and restores the base colours; a "{#" in
-                            // Normal state drops only the '{' and leaves the '#' for the
-                            // HighlighColor branch to read.
-                            if (state == ParserState.Highlight && line[0] == '{' && line.Length > 1 && line[1] == '#' && line.Length > 2 && line[2] == '}')
+                            // "{#}" ends a highlight and restores the base colours, and is dropped
+                            // outside one; a "{#" in Normal state drops only the '{' and leaves the
+                            // '#' for the HighlighColor branch to read.
+                            if (line[0] == '{' && line.Length > 1 && line[1] == '#' && line.Length > 2 && line[2] == '}')
                             {
                                 state = ParserState.Normal;
                                 line = line.Substring(3);
@@ -389,28 +391,31 @@ namespace DALROVIK.GameData.Sprites
                     case ParserState.HighlighColor:
                         if (line[0] == '#')
                         {
-                            realColor = line.Substring(0, 7);
-                            line = line.Substring(7);
-                            while (line[0] == '|')
+                            realColor = line.Substring(0, Math.Min(7, line.Length));
+                            line = line.Substring(realColor.Length);
+                            while (line.Length > 0 && line[0] == '|')
                             {
                                 line = line.Substring(1);
                             }
-                            if (line[0] == '#')
+                            if (line.Length > 0 && line[0] == '#')
                             {
-                                realBackColor = line.Substring(0, 7);
-                                line = line.Substring(7);
+                                realBackColor = line.Substring(0, Math.Min(7, line.Length));
+                                line = line.Substring(realBackColor.Length);
                             }
-                            while (line[0] != '}')
+                            while (line.Length > 0 && line[0] != '}')
                             {
                                 line = line.Substring(1);
                             }
-                            line = line.Substring(1);
-                            state = ParserState.Highlight;
+                            if (line.Length > 0)
+                            {
+                                line = line.Substring(1);
+                                state = ParserState.Highlight;
+                            }
                         }
                         break;
                     case ParserState.Normal:
                     case ParserState.Highlight:
-                        if (state == ParserState.Highlight && line[0] == '{' && line.Length > 1 && line[1] == '#' && line.Length > 2 && line[2] == '}')
+                        if (line[0] == '{' && line.Length > 1 && line[1] == '#' && line.Length > 2 && line[2] == '}')
                         {
                             state = ParserState.Normal;
                             line = line.Substring(3);

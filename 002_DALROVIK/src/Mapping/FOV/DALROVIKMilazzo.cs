@@ -20,7 +20,7 @@ namespace DALROVIK.Mapping.FOV
 
 		public override void View(DALROVIKPoint origin, int radius)
 		{
-			Map.LightTile (origin.X, origin.Y);
+			Map.SeeTile (origin.X, origin.Y);
 
 			for (var k = 0u; k < 8u; k++) {
 				Compute (false, k, origin, radius, 1u, new Slope (1u, 1u), new Slope (0u, 1u));

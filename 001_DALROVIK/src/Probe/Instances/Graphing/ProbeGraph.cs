@@ -209,7 +209,10 @@ namespace DALROVIK.Probe.Instances.Graphing {
         /// <param name="start"></param>
         public void Walk(DALROVIKPoint start) {
             ClearStatus();
-            Nodes[start].Check();
+            ProbeNode root;
+            if(Nodes.TryGetValue(start, out root)) {
+                root.Check();
+            }
 
             List<ProbeNode> removeList = new List<ProbeNode>();
             

@@ -102,6 +102,9 @@ namespace DALROVIK.Probe.Instances.Mobs {
                             if(shouldPath) {
                                 Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), offset, mob.Path);
                             }
+                            if(index < points.Count - 1) {
+                                index++;
+                            }
                         }
 
                         mode = Mode.Seek;
@@ -219,7 +222,7 @@ namespace DALROVIK.Probe.Instances.Mobs {
                         break;
                 }
                 mob.Path.Clear();
-                if(count < 20) {
+                if(count <= 20) {
                     Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), offset, mob.Path);
                 }
             }

@@ -417,8 +417,9 @@ namespace DALROVIK.Probe.Instances.Mobs
             int oppo = 0;
             int iteration = 0;
             List<DALROVIKPoint> path = new List<DALROVIKPoint>();
-            while (!found)
+            while (!found && iteration <= 20)
             {
+                iteration++;
                 dir = def.Rand.Between(0, 3);
                 switch (dir)
                 {
@@ -462,7 +463,6 @@ namespace DALROVIK.Probe.Instances.Mobs
                         Map.FindPath(point1, point2, path);
                         found = path.Count > 1;
                         path.Clear();
-                        iteration++;
                         if (found)
                         {
                             points.Add(point1);

@@ -43,6 +43,8 @@ namespace DALROVIK.Mapping.MapGeneration.Urban
         {
             zones.Clear();
             currentState = MapGenState.Base;
+            doneWithTemplate = false;
+            doneWithMap = false;
             rootCell = new MapGenCell(this, 0, 0, map.Width, map.Height, 0);
 
             for (int x = 0; x < map.Width; x++)
