@@ -165,6 +165,8 @@ namespace DALROVIK.Probe.Instances.Graphing {
                 //shortest path priority queue
                 open = new DALROVIKQueue<ProbeNode>();
                 open.Enqueue(startNode, 0);
+                Dictionary<ProbeNode, int> steps = new Dictionary<ProbeNode, int>();
+                steps[startNode] = 0;
 
                 //dikstras algorithm (with no maximum)
                 while(open.Count > 0) {
@@ -179,7 +181,8 @@ namespace DALROVIK.Probe.Instances.Graphing {
                     //gets all empty surrounding nodes
                     foreach(ProbeNode sn in startNode.Neighbors) {
                         if(sn.CameFrom == null && !sn.Pathed) {
-                            open.Enqueue(sn, DALROVIKPoint.ManhattanDistance(start, sn.Position));
+                            steps[sn] = steps[startNode] + 1;
+                            open.Enqueue(sn, steps[sn]);
                             sn.CameFrom = startNode;
                         }
                     }
