@@ -156,9 +156,6 @@ namespace DALROVIK
                     }
                 }
 
-                // Computed after GameData is read so that it points into the active data folder.
-                TextureAtlasPath = CurrentDataPath + TileFile;
-
                 game = rootNode.SelectSingleNode("Screen");
                 if (game != null)
                 {
@@ -221,8 +218,10 @@ namespace DALROVIK
             else
             {
                 SaveSettings();
-                TextureAtlasPath = CurrentDataPath + TileFile;
             }
+
+            // Computed after GameData is read so that it points into the active data folder.
+            TextureAtlasPath = CurrentDataPath + TileFile;
 
             // Runs on both branches, so the active data folder exists after every load.
             CheckDirectory(CurrentDataPath);
