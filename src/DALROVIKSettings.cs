@@ -123,16 +123,16 @@ namespace DALROVIK
             {
                 xDoc.Load(FileSettings);
                 XmlNode rootNode = xDoc.DocumentElement;
-                XmlNode game = rootNode.SelectSingleNode("GameData");
-                if (game != null)
+                XmlNode section = rootNode.SelectSingleNode("GameData");
+                if (section != null)
                 {
-                    XmlNode tmpNode = game.SelectSingleNode("GameDataFolder");
+                    XmlNode tmpNode = section.SelectSingleNode("GameDataFolder");
                     if (tmpNode != null)
                     {
                         ActiveGameData = tmpNode.InnerText;
                     }
 
-                    tmpNode = game.SelectSingleNode("TileFile");
+                    tmpNode = section.SelectSingleNode("TileFile");
                     if (tmpNode != null)
                     {
                         TileFile = tmpNode.InnerText;
@@ -156,10 +156,10 @@ namespace DALROVIK
                     }
                 }
 
-                game = rootNode.SelectSingleNode("Screen");
-                if (game != null)
+                section = rootNode.SelectSingleNode("Screen");
+                if (section != null)
                 {
-                    XmlNode tmpNode = game.SelectSingleNode("ScreenWidth");
+                    XmlNode tmpNode = section.SelectSingleNode("ScreenWidth");
                     if (tmpNode != null)
                     {
                         if (!int.TryParse(tmpNode.InnerText, out ScreenTileWidth))
@@ -168,7 +168,7 @@ namespace DALROVIK
                         }
                     }
 
-                    tmpNode = game.SelectSingleNode("ScreenHeight");
+                    tmpNode = section.SelectSingleNode("ScreenHeight");
                     if (tmpNode != null)
                     {
                         if (!int.TryParse(tmpNode.InnerText, out ScreenTileHeight))
@@ -180,26 +180,26 @@ namespace DALROVIK
 
                 // Shader file names are stored relative to the active data folder, which is why
                 // GameData has to be read before this section.
-                game = rootNode.SelectSingleNode("Shaders");
-                if (game != null)
+                section = rootNode.SelectSingleNode("Shaders");
+                if (section != null)
                 {
-                    XmlNode tmpNode = game.SelectSingleNode("VertexShader");
+                    XmlNode tmpNode = section.SelectSingleNode("VertexShader");
                     if (tmpNode != null)
                     {
                         VertexShaderFile = CurrentDataPath + tmpNode.InnerText;
                     }
 
-                    tmpNode = game.SelectSingleNode("FragShader");
+                    tmpNode = section.SelectSingleNode("FragShader");
                     if (tmpNode != null)
                     {
                         FragmentShaderFile = CurrentDataPath + tmpNode.InnerText;
                     }
                 }
 
-                game = rootNode.SelectSingleNode("Audio");
-                if (game != null)
+                section = rootNode.SelectSingleNode("Audio");
+                if (section != null)
                 {
-                    XmlNode tmpNode = game.SelectSingleNode("PlayMusic");
+                    XmlNode tmpNode = section.SelectSingleNode("PlayMusic");
                     if (tmpNode != null)
                     {
                         // The comparison ignores case, so the "True" and "False" that
@@ -208,7 +208,7 @@ namespace DALROVIK
                         PlayMusic = (tmpNode.InnerText.ToUpper() == "TRUE" ? true : false);
                     }
 
-                    tmpNode = game.SelectSingleNode("PlaySound");
+                    tmpNode = section.SelectSingleNode("PlaySound");
                     if (tmpNode != null)
                     {
                         PlaySound = (tmpNode.InnerText.ToUpper() == "TRUE" ? true : false);
@@ -250,14 +250,14 @@ namespace DALROVIK
 
             // Each section and value node is found or else created, so repeated saves update
             // elements without adding duplicates.
-            XmlNode game = rootNode.SelectSingleNode("GameData");
-            if (game == null)
+            XmlNode section = rootNode.SelectSingleNode("GameData");
+            if (section == null)
             {
-                game = xDoc.CreateElement("GameData");
-                rootNode.AppendChild(game);
+                section = xDoc.CreateElement("GameData");
+                rootNode.AppendChild(section);
             }
 
-            XmlNode tmpNode = game.SelectSingleNode("GameDataFolder");
+            XmlNode tmpNode = section.SelectSingleNode("GameDataFolder");
             if (tmpNode != null)
             {
                 tmpNode.InnerText = ActiveGameData;
@@ -266,16 +266,16 @@ namespace DALROVIK
             {
                 tmpNode = xDoc.CreateElement("GameDataFolder");
                 tmpNode.InnerText = ActiveGameData;
-                game.AppendChild(tmpNode);
+                section.AppendChild(tmpNode);
             }
 
-            game = rootNode.SelectSingleNode("Screen");
-            if (game == null)
+            section = rootNode.SelectSingleNode("Screen");
+            if (section == null)
             {
-                game = xDoc.CreateElement("Screen");
-                rootNode.AppendChild(game);
+                section = xDoc.CreateElement("Screen");
+                rootNode.AppendChild(section);
             }
-            tmpNode = game.SelectSingleNode("ScreenWidth");
+            tmpNode = section.SelectSingleNode("ScreenWidth");
             if (tmpNode != null)
             {
                 tmpNode.InnerText = ScreenTileWidth.ToString();
@@ -284,10 +284,10 @@ namespace DALROVIK
             {
                 tmpNode = xDoc.CreateElement("ScreenWidth");
                 tmpNode.InnerText = ScreenTileWidth.ToString();
-                game.AppendChild(tmpNode);
+                section.AppendChild(tmpNode);
             }
 
-            tmpNode = game.SelectSingleNode("ScreenHeight");
+            tmpNode = section.SelectSingleNode("ScreenHeight");
             if (tmpNode != null)
             {
                 tmpNode.InnerText = ScreenTileHeight.ToString();
@@ -296,16 +296,16 @@ namespace DALROVIK
             {
                 tmpNode = xDoc.CreateElement("ScreenHeight");
                 tmpNode.InnerText = ScreenTileHeight.ToString();
-                game.AppendChild(tmpNode);
+                section.AppendChild(tmpNode);
             }
 
-            game = rootNode.SelectSingleNode("Audio");
-            if (game == null)
+            section = rootNode.SelectSingleNode("Audio");
+            if (section == null)
             {
-                game = xDoc.CreateElement("Audio");
-                rootNode.AppendChild(game);
+                section = xDoc.CreateElement("Audio");
+                rootNode.AppendChild(section);
             }
-            tmpNode = game.SelectSingleNode("PlayMusic");
+            tmpNode = section.SelectSingleNode("PlayMusic");
             if (tmpNode != null)
             {
                 tmpNode.InnerText = PlayMusic.ToString();
@@ -314,10 +314,10 @@ namespace DALROVIK
             {
                 tmpNode = xDoc.CreateElement("PlayMusic");
                 tmpNode.InnerText = PlayMusic.ToString();
-                game.AppendChild(tmpNode);
+                section.AppendChild(tmpNode);
             }
 
-            tmpNode = game.SelectSingleNode("PlaySound");
+            tmpNode = section.SelectSingleNode("PlaySound");
             if (tmpNode != null)
             {
                 tmpNode.InnerText = PlaySound.ToString();
@@ -326,7 +326,7 @@ namespace DALROVIK
             {
                 tmpNode = xDoc.CreateElement("PlaySound");
                 tmpNode.InnerText = PlaySound.ToString();
-                game.AppendChild(tmpNode);
+                section.AppendChild(tmpNode);
             }
 
             // Overwrites FileSettings, which needs the root folder to exist already.

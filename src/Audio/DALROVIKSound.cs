@@ -146,13 +146,13 @@ namespace DALROVIK.Audio
                 reader.ReadInt32();
                 reader.ReadInt16();
 
-                int muChannels = reader.ReadInt16();
-                int muSampleRate = reader.ReadInt32();
+                int fileChannels = reader.ReadInt16();
+                int fileSampleRate = reader.ReadInt32();
 
                 reader.ReadInt32();
                 reader.ReadInt16();
 
-                int muBitsPerSample = reader.ReadInt16();
+                int fileBitsPerSample = reader.ReadInt16();
 
                 string dataSignature = new string(reader.ReadChars(4));
                 if (dataSignature != "data")
@@ -160,11 +160,11 @@ namespace DALROVIK.Audio
 
                 int dataChunkSize = reader.ReadInt32();
 
-                channels = (int)muChannels;
-                bits = (int)muBitsPerSample;
-                rate = (int)muSampleRate;
+                channels = fileChannels;
+                bits = fileBitsPerSample;
+                rate = fileSampleRate;
 
-                return reader.ReadBytes((int)dataChunkSize);
+                return reader.ReadBytes(dataChunkSize);
             }
         }
     }

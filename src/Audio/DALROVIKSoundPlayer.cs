@@ -11,8 +11,8 @@ namespace DALROVIK.Audio
 {
 	public class DALROVIKSoundPlayer : IDisposable
 	{
-		private object AC;
-		private object XRam;
+		private OpenTK.Audio.AudioContext AC;
+		private OpenTK.Audio.OpenAL.XRamExtension XRam;
 		private DALROVIKSound Ambient;
 
 		/// <summary>
@@ -122,9 +122,8 @@ namespace DALROVIK.Audio
 				}
 				if (Ambient != null) Ambient.Dispose();
 				
-				OpenTK.Audio.AudioContext ac = (OpenTK.Audio.AudioContext)AC;
 				// The context is released after the sounds are disposed.
-				if (ac != null) ac.Dispose();
+				if (AC != null) AC.Dispose();
 			}
 		}
 	}

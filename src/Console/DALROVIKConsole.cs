@@ -50,7 +50,7 @@ namespace DALROVIK.Console
 				{
 					this.consoleTiles[x, y] = new DALROVIKConsoleTile();
                     this.consoleTiles[x, y].Glyph = "BLANK";
-                    this.consoleTiles[x, y].BackgroundColor = new DALROVIKColor(0.0f, 0.0f, 0.0f, 1.0f);
+                    this.consoleTiles[x, y].BackgroundColor = DALROVIKColor.Black;
                     this.consoleTiles[x, y].ForegroundColor = new DALROVIKColor("#FF1d394d");
 				}
 			}
@@ -58,7 +58,7 @@ namespace DALROVIK.Console
 
 		public void Clear()
 		{
-            this.Clear("BLANK", new DALROVIKColor("#FF1d394d"), new DALROVIKColor(0.0f, 0.0f, 0.0f, 1.0f));
+            this.Clear("BLANK", new DALROVIKColor("#FF1d394d"), DALROVIKColor.Black);
 		}
 
 		public void Clear(string glyph, DALROVIKColor foreColor, DALROVIKColor backColor)

@@ -144,7 +144,7 @@ namespace DALROVIK.Input
 					case DALROVIKKey.Slash: return Shift ? '?' : '/';
 
 					// Space gives ' ' whether or not Shift is held.
-					case DALROVIKKey.Space: return Shift ? ' ' : ' ';
+					case DALROVIKKey.Space: return ' ';
 
 					// Every key not listed above, such as function or arrow keys, has no
 					// character.

@@ -357,7 +357,7 @@ namespace DALROVIK.Mapping
                     else
                     {
                         int ofs = (animationOffset + DefaultData) % LoadedData.UI[DefaultGlyph].Frames.Count;
-                        frame = frame = LoadedData.UI[DefaultGlyph].Frames[(byte)ofs].Clone();
+                        frame = LoadedData.UI[DefaultGlyph].Frames[(byte)ofs].Clone();
                     }
                 }
                 //Scanned
@@ -459,7 +459,7 @@ namespace DALROVIK.Mapping
                     else
                     {
                         int ofs = (animationOffset + DefaultData) % LoadedData.UI[DefaultGlyph].Frames.Count;
-                        frame = frame = LoadedData.UI[DefaultGlyph].Frames[(byte)ofs].Clone();
+                        frame = LoadedData.UI[DefaultGlyph].Frames[(byte)ofs].Clone();
                     }
                     lastSeen = frame.Clone();
                 }

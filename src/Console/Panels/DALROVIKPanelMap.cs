@@ -26,7 +26,7 @@ namespace DALROVIK.Console.Panels
         /// </summary>
         public int XAnchor; // left side / top side
         public int YAnchor;
-        public int XOffset; // left side / top side
+        public int XOffset;
         public int YOffset;
         public DALROVIKMap Map;
         public DALROVIKMapCursor Cursor;
@@ -91,22 +91,22 @@ namespace DALROVIK.Console.Panels
         /// </summary>
         public void UpdateAnchors()
         {
-            int tempX = 0;
-            int tmpY = 0;
+            int focusX = 0;
+            int focusY = 0;
             if (lookMode)
             {
-                tempX = Cursor.X;
-                tmpY = Cursor.Y;
+                focusX = Cursor.X;
+                focusY = Cursor.Y;
             }
             else if (Player != null)
             {
-                tempX = Player.X;
-                tmpY = Player.Y;
+                focusX = Player.X;
+                focusY = Player.Y;
             }
 
             if (Map.Width > Bounds.Width)
             {
-                XAnchor = tempX - (Bounds.Width / 2);
+                XAnchor = focusX - (Bounds.Width / 2);
                 XOffset = (Bounds.Width / 2) + Bounds.X;
 
                 if (XAnchor < 0)
@@ -129,7 +129,7 @@ namespace DALROVIK.Console.Panels
 
             if (Map.Height > Bounds.Height)
             {
-                YAnchor = tmpY - (Bounds.Height / 2);
+                YAnchor = focusY - (Bounds.Height / 2);
                 YOffset = (Bounds.Height / 2) + Bounds.Y;
                 if (YAnchor < 0)
                 {

@@ -81,13 +81,13 @@ namespace DALROVIK.Console.Panels
 			UpdateMargin ();
 			Clear ();
 		}
-		public void Bake(int x, int y, List<string> template, string sprite, string bgSprite)
+		public void Bake(int x, int y, List<string> template, string sprite, string highlightSprite)
 		{
 			Baked.AddRange (template);
 			XBakeOffset = x;
 			YBakeOffset = y;
 			bakeSprite = sprite;
-			bakeHighlightSprite = bgSprite;
+			bakeHighlightSprite = highlightSprite;
 		}
 		public override void Transition(string state, bool blankConsole = true)
 		{

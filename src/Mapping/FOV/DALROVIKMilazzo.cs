@@ -86,7 +86,7 @@ namespace DALROVIK.Mapping.FOV
 							}
 						}
 
-						if ((long)x == rangeLimit) {
+						if (x == rangeLimit) {
 							continue;
 						}
 
