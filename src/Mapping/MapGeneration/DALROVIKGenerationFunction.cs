@@ -20,12 +20,6 @@ namespace DALROVIK.Mapping.MapGeneration
 		{
 			this.FunctionType = type;
 
-			this.TotalMax = 1f;
-			this.TotalMin = -1f;
-
-			this.TargetMax = 1f;
-			this.TargetMin = -1f;
-
 			this.Seed = seed;
 
 
@@ -61,7 +55,7 @@ namespace DALROVIK.Mapping.MapGeneration
 				int i = 0;
 				float val = 0f;
 				float sum = 0f;
-				float freq = 1f;
+				float amplitude = 1f;
 
 				float perlinX = x * this.Scale;
 				float perlinY = y * this.Scale;
@@ -73,12 +67,12 @@ namespace DALROVIK.Mapping.MapGeneration
 				{
 					val = this.perlin.Noise2(perlinX, perlinY);
 
-					sum += val * freq;
+					sum += val * amplitude;
 
 					perlinX *= Lacunarity;
 					perlinY *= Lacunarity;
 
-					freq *= Persistence;
+					amplitude *= Persistence;
 				}
 
 				return Normalize(sum, TargetMin, TargetMax, TotalMin, TotalMax);
@@ -101,7 +95,7 @@ namespace DALROVIK.Mapping.MapGeneration
 				int i = 0;
 				float val = 0f;
 				float sum = 0f;
-				float freq = 1f;
+				float amplitude = 1f;
 
 				float perlinX = x * this.Scale;
 				float perlinY = y * this.Scale;
@@ -115,13 +109,13 @@ namespace DALROVIK.Mapping.MapGeneration
 				{
 					val = this.perlin.Noise3(perlinX, perlinY, perlinZ);
 
-					sum += val * freq;
+					sum += val * amplitude;
 
 					perlinX *= Lacunarity;
 					perlinY *= Lacunarity;
 					perlinZ *= Lacunarity;
 
-					freq *= Persistence;
+					amplitude *= Persistence;
 				}
 
 				return Normalize(sum, TargetMin, TargetMax, TotalMin, TotalMax);

@@ -181,7 +181,6 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                                 // New rooms start overlapping the parent or the root, so spacing
                                 // runs next to push them apart.
                                 placementState = PlacementState.Spacing;
-                                currentNode = newRoom;
                             }
                             else
                             {
@@ -395,12 +394,12 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                     pauseCounter = 0;
                     break;
                 case BuildingGeneratorState.CheckOutsideTiles:
-                    bool finished = buildingMap.CheckOutSideTiles();
+                    bool checkedAny = buildingMap.CheckOutSideTiles();
 
                     pauseCounter++;
                     // Leaves only when CheckOutSideTiles returns false and more than pauseTime
                     // steps have passed; while it keeps returning true the stage does not end.
-                    if (!finished && pauseCounter > pauseTime)
+                    if (!checkedAny && pauseCounter > pauseTime)
                     {
                         generatorState = BuildingGeneratorState.FixInside;
                     }
@@ -408,7 +407,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                     break;
                 case BuildingGeneratorState.FixInside:
                     // Runs once, then walling starts with a fresh counter.
-                    buildingMap.ConvertToHallways();
+                    buildingMap.ConvertToLivingRoom();
                     pauseCounter = 0;
                     generatorState = BuildingGeneratorState.WallItOff;
                     break;

@@ -2,7 +2,7 @@
  * Turns a set of room rectangles into a grid of typed squares, then writes matching terrain tiles
  * into a DALROVIKMap. The constructor stamps each room node's rectangle onto the grid.
  * CheckOutSideTiles casts straight rays from every Unchecked square to split squares open to the
- * outside from squares shut in by rooms. WallItOff, PlantGrass, CalcWallData and ConvertToHallways
+ * outside from squares shut in by rooms. WallItOff, PlantGrass, CalcWallData and ConvertToLivingRoom
  * then rewrite square types in place on the shared RoomSquares grid. Draw reads the final square
  * types and wall data, so it gives finished tiles only after the passes it depends on have run.
  */
@@ -31,13 +31,13 @@ namespace DALROVIK.Mapping.MapGeneration.Building
 
         /// <summary>
         /// Building-wide room definitions, used by Draw to pick the floor data for each RoomType;
-        /// this is not the same thing as the per-square roomData field that CalcWallData writes.
+        /// this is not the same thing as the per-square wallData field that CalcWallData writes.
         /// </summary>
         RoomData roomData;
 
         /// <summary>
         /// Id of the last LivingRoom node passed to the constructor, or 0 if there was none;
-        /// ConvertToHallways assigns it to leftover enclosed squares.
+        /// ConvertToLivingRoom assigns it to leftover enclosed squares.
         /// </summary>
         int livingRoomId;
 
@@ -440,7 +440,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
 
                         // Draw treats a stored value of 0 as a lone wall and anything else as a
                         // connected wall.
-                        RoomSquares[x, y].roomData = DALROVIKMath.FromBase3(data);
+                        RoomSquares[x, y].wallData = DALROVIKMath.FromBase3(data);
 
                     }
                 }
@@ -451,7 +451,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         /// Turns every InsideError square into living-room floor with livingRoomId. The walls
         /// already set are left untouched.
         /// </summary>
-        public void ConvertToHallways()
+        public void ConvertToLivingRoom()
         {
             for (int x = 0; x < Width; x++)
             {
@@ -484,10 +484,10 @@ namespace DALROVIK.Mapping.MapGeneration.Building
                             SetTileType(map, x, y, "DEFAULT", 0);
                             break;
                         case SquareType.Wall:
-                            if(RoomSquares[x,y].roomData==0)
+                            if(RoomSquares[x,y].wallData==0)
                                 SetTileType(map, x, y, "ROOM_WALL", 0);
                             else
-                                SetTileType(map, x, y, "ROOM_WALL_CONNECTED", RoomSquares[x, y].roomData);
+                                SetTileType(map, x, y, "ROOM_WALL_CONNECTED", RoomSquares[x, y].wallData);
                             break;
                         case SquareType.Outside:
                             SetTileType(map, x, y, "OUTSIDE_GOOD", 0);

@@ -13,7 +13,7 @@ namespace DALROVIK.Mapping.MapGeneration.Building
         /// <summary>
         /// Wall connection data written by BuildingMap.CalcWallData.
         /// </summary>
-        public byte roomData;
+        public byte wallData;
 
         public RoomMapSquare(BuildingMap map, int x, int y)
         {

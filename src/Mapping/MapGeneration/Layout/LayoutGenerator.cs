@@ -45,7 +45,7 @@ namespace DALROVIK.Mapping.MapGeneration.Layout
 				while (AllCells.Count > 0) {
 					Cells.Add (new LayoutCell (AllCells [0], (LayoutType)layout));
 					AllCells.RemoveAt (0);
-					if (layout < 5) {
+					if (layout < (int)LayoutType.Hallway) {
 						layout++;
 					}
 				}
