@@ -58,7 +58,7 @@ namespace DALROVIK.Instance
 		/// Current over maximum health, e.g. 5 of 20 gives 0.25; it goes negative once damage
 		/// passes zero.
 		/// </summary>
-		public float HealthPercent { get { return (float)instanceCurrentHealth / (float)instanceDefinition.MaxHealth; } }
+		public float HealthPercent { get { return (float)instanceCurrentHealth / instanceDefinition.MaxHealth; } }
 
 		public int X { get { return instanceX; } set { instanceX = value; } }
 		public int Y { get { return instanceY; } set { instanceY = value; } }
@@ -145,8 +145,8 @@ namespace DALROVIK.Instance
 				// written.
 				if (x < 0 || y < 0 || x > console.TilesWide - 1 || y > console.TilesHigh - 1) return;
 				
-				console[X - xOffset, Y - yOffset].Glyph = frame.Glyph;
-				console[X - xOffset, Y - yOffset].ForegroundColor = frame.Color;
+				console[x, y].Glyph = frame.Glyph;
+				console[x, y].ForegroundColor = frame.Color;
 			}
 		}
 

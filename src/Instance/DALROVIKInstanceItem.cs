@@ -30,7 +30,7 @@ namespace DALROVIK.Instance
 
 		}
 
-		public DALROVIKInstanceItem(DALROVIKInstanceItem copy) : base((DALROVIKInstance)copy)
+		public DALROVIKInstanceItem(DALROVIKInstanceItem copy) : base(copy)
 		{
 			
 		}

@@ -79,8 +79,7 @@ namespace DALROVIK.Util
 				currentNumber /= radix;
 			}
 			
-			string result = new String(charArray, index + 1, 64 - index - 1);
-			return result;
+			return new String(charArray, index + 1, 64 - index - 1);
 		}
 		#endregion
 
@@ -99,14 +98,12 @@ namespace DALROVIK.Util
 
 		public static DALROVIKRect Lerp(DALROVIKRect from, DALROVIKRect to, float amount)
 		{
-			DALROVIKRect answer = new DALROVIKRect(
+			return new DALROVIKRect(
 				Lerp(from.X, to.X, amount),
 				Lerp(from.Y, to.Y, amount),
 				Lerp(from.Width, to.Width, amount),
 				Lerp(from.Height, to.Height, amount),
 				true);
-
-			return answer;
 		}
 	}
 }

@@ -147,7 +147,7 @@ namespace DALROVIK.Util
         /// <returns>a randomly picked color with alpha 255</returns>
         public DALROVIKColor RandomColor()
         {
-            return new DALROVIKColor(Rand.Next(0, 256), Rand.Next(0, 256), Rand.Next(0, 256), (byte)255);
+            return new DALROVIKColor(Rand.Next(0, 256), Rand.Next(0, 256), Rand.Next(0, 256), 255);
         }
 
         /// <summary>
@@ -165,7 +165,7 @@ namespace DALROVIK.Util
                 // random slot k in 0..n-1, so every slot is settled once. For [A, B, C], n = 3
                 // picks k from 0..2 and swaps it with index 2, then n = 2 picks k from 0..1 for
                 // index 1. Empty and one-item lists are left as they are.
-                int k = (Rand.Next(0, n) % n);
+                int k = Rand.Next(0, n);
                 n--;
                 T value = list[n];
                 list[n] = list[k];

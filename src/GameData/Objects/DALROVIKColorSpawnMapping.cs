@@ -21,10 +21,7 @@ namespace DALROVIK.GameData.Objects
         {
             if (this.mapping.ContainsKey(color) == false)
             {
-                if (this.mapping.ContainsKey(color) == false)
-                {
-                    this.mapping.Add(color, new List<DALROVIKSpawnChance>());
-                }
+                this.mapping.Add(color, new List<DALROVIKSpawnChance>());
 
                 this.mapping[color].Add(chance);
             }

@@ -92,9 +92,9 @@ namespace DALROVIK.GameData.Sprites
             String[] words = text.Split(' ');
 
             remainingWidth = bounds.Width;
-            foreach (string line in words)
+            foreach (string word in words)
             {
-                if (line.Length > remainingWidth)
+                if (word.Length > remainingWidth)
                 {
                     // we're at the end of the line, wrap it
                     y++;
@@ -108,7 +108,7 @@ namespace DALROVIK.GameData.Sprites
                         break;
                     }
                 }
-                for (int i = 0; i < line.Length; ++i)
+                for (int i = 0; i < word.Length; ++i)
                 {
                     x++;
                     remainingWidth--;
@@ -134,7 +134,7 @@ namespace DALROVIK.GameData.Sprites
             int remainingWidth = 0;
             int charsToPrint = 0;
             linesUsed = 1;
-            string str = " ";
+            string glyph = " ";
             DALROVIKChar c;
             DALROVIKString results = new DALROVIKString();
             bool isStart = false;
@@ -146,10 +146,10 @@ namespace DALROVIK.GameData.Sprites
             charsToPrint = words.Length;
             string wordPrint = "";
             remainingWidth = bounds.Width;
-            foreach (string line in words)
+            foreach (string word in words)
             {
                 // remove highlight tags
-                wordPrint = line.Replace("{[", "");
+                wordPrint = word.Replace("{[", "");
                 wordPrint = wordPrint.Replace("]}", "");
 
                 // The width check uses the word with tags removed, since tag characters take no
@@ -170,43 +170,43 @@ namespace DALROVIK.GameData.Sprites
                 // Highlight state lives outside this word loop, so a {[ ... ]} span can cover
                 // several words. In "the {[red door]} opens", "red" and "door" get highlightColor,
                 // and the space between them still uses color.
-                for (int i = 0; i < line.Length; ++i)
+                for (int i = 0; i < word.Length; ++i)
                 {
                     // Each two-character tag is consumed one character per step: the first
                     // character arms a flag, the second switches print on or off, and neither is
                     // drawn or moves x.
-                    if (print && line[i] == ']' && (i + 1 < line.Length) && line[i + 1] == '}')
+                    if (print && word[i] == ']' && (i + 1 < word.Length) && word[i + 1] == '}')
                     {
                         isEnd = true;
                     }
-                    else if (isEnd && line[i] == '}')
+                    else if (isEnd && word[i] == '}')
                     {
                         isEnd = false;
                         print = false;
                     }
-                    else if (line[i] == '{' && (i + 1 < line.Length) && line[i + 1] == '[')
+                    else if (word[i] == '{' && (i + 1 < word.Length) && word[i + 1] == '[')
                     {
                         isStart = true;
                     }
-                    else if (isStart && line[i] == '[')
+                    else if (isStart && word[i] == '[')
                     {
                         isStart = false;
                         print = true;
                     }
                     else
                     {
-                        if (Glyphs.TryGetValue(line[i].ToString(), out str))
+                        if (Glyphs.TryGetValue(word[i].ToString(), out glyph))
                         {
-                            int glyphId = LoadedData.Glyphs[str].Id;
+                            int glyphId = LoadedData.Glyphs[glyph].Id;
                             if (print)
                             {
-                                c = new DALROVIKChar(x, y, str,
-                                highlightColor, backColor, line[i].ToString());
+                                c = new DALROVIKChar(x, y, glyph,
+                                highlightColor, backColor, word[i].ToString());
                             }
                             else
                             {
-                                c = new DALROVIKChar(x, y, str,
-                                    color, backColor, line[i].ToString());
+                                c = new DALROVIKChar(x, y, glyph,
+                                    color, backColor, word[i].ToString());
                             }
                         }
                         else
@@ -225,10 +225,10 @@ namespace DALROVIK.GameData.Sprites
                 // do logic for spaces after the word
                 if (charsToPrint > 0 && remainingWidth > 0)
                 {
-                    if (Glyphs.TryGetValue(" ", out str))
+                    if (Glyphs.TryGetValue(" ", out glyph))
                     {
-                        int glyphId = LoadedData.Glyphs[str].Id;
-                        c = new DALROVIKChar(x, y, str,
+                        int glyphId = LoadedData.Glyphs[glyph].Id;
+                        c = new DALROVIKChar(x, y, glyph,
                             color, backColor, " ");
                         results.Characters.Add(c);
                     }
@@ -260,7 +260,7 @@ namespace DALROVIK.GameData.Sprites
         /// </summary>
         public void PrintLines(int x, int y, List<string> text, DALROVIKColor color, DALROVIKColor backColor, List<DALROVIKString> strings, int maxHeight=int.MaxValue, int maxWidth=int.MaxValue)
         {
-            string str = " ";
+            string glyph = " ";
             DALROVIKChar c;
             DALROVIKString result;
             string realColor = color.ToHex();
@@ -333,17 +333,16 @@ namespace DALROVIK.GameData.Sprites
                             {
                                 if (state == ParserState.Normal || state == ParserState.Highlight)
                                 {
-                                    string tst = line[0].ToString();
-                                    switch (tst)
+                                    switch (line[0].ToString())
                                     {
                                         case " ":
                                             break;
                                         default:
                                             // draw to spot
-                                            if (Glyphs.TryGetValue(line[0].ToString(), out str))
+                                            if (Glyphs.TryGetValue(line[0].ToString(), out glyph))
                                             {
-                                                int glyphId = LoadedData.Glyphs[str].Id;
-                                                c = new DALROVIKChar(curX, curY, str,
+                                                int glyphId = LoadedData.Glyphs[glyph].Id;
+                                                c = new DALROVIKChar(curX, curY, glyph,
                                                     new DALROVIKColor(realColor), new DALROVIKColor(realBackColor), line[0].ToString());
                                             }
                                             else
@@ -377,7 +376,7 @@ namespace DALROVIK.GameData.Sprites
         {
             int curX = x;
             int curY = y;
-            string str = " ";
+            string glyph = " ";
             DALROVIKChar c;
             DALROVIKString result = new DALROVIKString();
             string realColor = color.ToHex();
@@ -432,10 +431,10 @@ namespace DALROVIK.GameData.Sprites
                             if (state == ParserState.Normal || state == ParserState.Highlight)
                             {
                                 // draw to spot
-                                if (Glyphs.TryGetValue(line[0].ToString(), out str))
+                                if (Glyphs.TryGetValue(line[0].ToString(), out glyph))
                                 {
-                                    int glyphId = LoadedData.Glyphs[str].Id;
-                                    c = new DALROVIKChar(curX, curY, str,
+                                    int glyphId = LoadedData.Glyphs[glyph].Id;
+                                    c = new DALROVIKChar(curX, curY, glyph,
                                         new DALROVIKColor(realColor), new DALROVIKColor(realBackColor), line[0].ToString());
                                 }
                                 else

@@ -20,14 +20,14 @@ namespace DALROVIK.Instance.Effects
 
         public override int LightRadius { get { return MaxLightRadius; } }
 
-        public DALROVIKEffectHighlight(DALROVIKColor from, DALROVIKColor to, DALROVIKColor f, float fade, float twinkleSeconds) : base(DALROVIKEffectType.Fade)
+        public DALROVIKEffectHighlight(DALROVIKColor from, DALROVIKColor to, DALROVIKColor finalColor, float fade, float twinkleSeconds) : base(DALROVIKEffectType.Fade)
         {
             Loooped = true;
             Iterations = -1;
             TwinkleTime = twinkleSeconds;
             colorFrom = from;
             colorTo = to;
-            final = f;
+            final = finalColor;
             EmitsLight = false;
             AlwaysVisible = true;
             fadeP = fade;

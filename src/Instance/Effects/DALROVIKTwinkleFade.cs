@@ -23,14 +23,14 @@ namespace DALROVIK.Instance.Effects
 
         public bool Invert;
 
-        public DALROVIKTwinkleFade(DALROVIKColor from, DALROVIKColor to, DALROVIKColor f, float fadeSeconds, float twinkleSeconds) : base(DALROVIKEffectType.Fade)
+        public DALROVIKTwinkleFade(DALROVIKColor from, DALROVIKColor to, DALROVIKColor finalColor, float fadeSeconds, float twinkleSeconds) : base(DALROVIKEffectType.Fade)
         {
             Loooped = false;
 
             Duration = fadeSeconds;
             colorFrom = from;
             colorTo = to;
-            final = f;
+            final = finalColor;
             twinkleElapsed = 0;
             TwinkleTime = twinkleSeconds;
         }

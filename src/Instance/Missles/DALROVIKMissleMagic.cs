@@ -13,8 +13,8 @@ namespace DALROVIK.Instance.Missles
 {
     public class DALROVIKMissleMagic :  DALROVIKMissle
     {
-        public DALROVIKMissleMagic(DALROVIKMap layer, DALROVIKPoint startPoint, DALROVIKPoint endPoint):
-            base(DALROVIKMissleType.Flare, layer, startPoint, endPoint)
+        public DALROVIKMissleMagic(DALROVIKMap map, DALROVIKPoint startPoint, DALROVIKPoint endPoint):
+            base(DALROVIKMissleType.Flare, map, startPoint, endPoint)
         {
             Speed = 0.0005f; // seconds per tile
             EmitsLight = false;
