@@ -156,8 +156,7 @@ namespace DALROVIK.Probe.Instances
         {
             int chance = MapPanel.Map.GetHitChance(laserPath[laserPath.Count - 1]);
             DALROVIKEngine.TurnTracker.LogAction("Firing Laser [" + chance + "%]", DALROVIKLogMessageType.ACT);
-            Instance.Missles.DALROVIKMissleMagic m = new Instance.Missles.DALROVIKMissleMagic(MapPanel.Map, laserPath[0], laserPath[laserPath.Count - 1]);
-            MapPanel.Map.PlaceMissle(m);
+            MapPanel.Map.PlaceMissle(new Instance.Missles.DALROVIKMissleMagic(MapPanel.Map, laserPath[0], laserPath[laserPath.Count - 1]));
             DALROVIKEngine.SoundPlayer.Play("FIRELASER");
             if (chance > PlanetDef.Rand.Between(0, 100))
             {
@@ -271,12 +270,12 @@ namespace DALROVIK.Probe.Instances
             if (Pulses.Count > 0)
             {
                 List<ProbePowerPulse> remPulses = new List<ProbePowerPulse>();
-                foreach (ProbePowerPulse pulse0 in Pulses)
+                foreach (ProbePowerPulse powerPulse in Pulses)
                 {
-                    pulse0.Update(time);
-                    if (!pulse0.Active)
+                    powerPulse.Update(time);
+                    if (!powerPulse.Active)
                     {
-                        remPulses.Add(pulse0);
+                        remPulses.Add(powerPulse);
                     }
                 }
                 foreach (ProbePowerPulse tagForRemove in remPulses)
@@ -419,41 +418,41 @@ namespace DALROVIK.Probe.Instances
                 case ProbePart.Camera:
                     ProbeInstanceCamera cam = (ProbeInstanceCamera)structure;
                     cam.Schedule();
-                    EnergyUsers.Add((IEnergyUser)cam);
-                    SolidStructures.Add((ProbeInstanceCamera)cam);
+                    EnergyUsers.Add(cam);
+                    SolidStructures.Add(cam);
                     break;
                 case ProbePart.Radar:
                     ProbeInstanceRadar radar = (ProbeInstanceRadar)structure;
                     radar.Schedule();
-                    EnergyUsers.Add((IEnergyUser)radar);
-                    SolidStructures.Add((ProbeInstanceRadar)radar);
+                    EnergyUsers.Add(radar);
+                    SolidStructures.Add(radar);
                     break;
                 case ProbePart.Laser:
                     ProbeInstanceLaser laser = (ProbeInstanceLaser)structure;
                     laser.Schedule();
-                    EnergyUsers.Add((IEnergyUser)laser);
-                    SolidStructures.Add((ProbeInstanceLaser)laser);
+                    EnergyUsers.Add(laser);
+                    SolidStructures.Add(laser);
                     break;
 
                 case ProbePart.Communication:
                     ProbeInstanceComm comm = (ProbeInstanceComm)structure;
                     comm.Schedule();
-                    EnergyUsers.Add((IEnergyUser)comm);
-                    SolidStructures.Add((ProbeInstanceComm)comm);
+                    EnergyUsers.Add(comm);
+                    SolidStructures.Add(comm);
                         Comm = comm;
                     break;
 
                 case ProbePart.LargeBattery:
                     ProbeInstanceBattery bat = (ProbeInstanceBattery)structure;
                     bat.Schedule();
-                    EnergyUsers.Add((IEnergyUser)bat);
-                    SolidStructures.Add((ProbeInstanceBattery)bat);
+                    EnergyUsers.Add(bat);
+                    SolidStructures.Add(bat);
                     break;
 
                     case ProbePart.SolarPanel:
                     ProbeInstanceSolar solar = (ProbeInstanceSolar)structure;
                     solar.Schedule();
-                    SolidStructures.Add((ProbeInstanceSolar)solar);
+                    SolidStructures.Add(solar);
                     break;
             }
 
@@ -584,7 +583,7 @@ namespace DALROVIK.Probe.Instances
                     s += CheckIfConnectionNeeded(conduit.X, conduit.Y + 1, false);
                     s += CheckIfConnectionNeeded(conduit.X + 1, conduit.Y, false);
                     s += CheckIfConnectionNeeded(conduit.X - 1, conduit.Y, false);
-                    ((DALROVIKInstance)Map.MapTiles[conduit.X, conduit.Y].Structure).Data = DALROVIKMath.FromBase3(s);
+                    Map.MapTiles[conduit.X, conduit.Y].Structure.Data = DALROVIKMath.FromBase3(s);
                 } else
                 {
                     AllConduits.Remove(conduit);

@@ -318,7 +318,7 @@ namespace DALROVIK.Probe.Map
             randomFuncB.TargetMin = 0.0f;
             randomFuncB.TargetMax = 1.0f;
 
-            float barrenFloorRate = 0.5f;
+            float plantFloorRate = 0.5f;
             int rarePlantRate = 10;
 
             switch (planetType)
@@ -326,21 +326,21 @@ namespace DALROVIK.Probe.Map
                 case PlanetType.Desert:
                     {
                         randomFuncB.Scale = 3f;
-                        barrenFloorRate = 0.1f;
+                        plantFloorRate = 0.1f;
                         rarePlantRate = 2;
                         break;
                     }
                 case PlanetType.Lush:
                     {
                         randomFuncB.Scale = 0.02f;
-                        barrenFloorRate = 0.7f;
+                        plantFloorRate = 0.7f;
                         rarePlantRate = 2;
                         break;
                     }
                 case PlanetType.Water:
                     {
                         randomFuncB.Scale = 0.7f;
-                        barrenFloorRate = 0.5f;
+                        plantFloorRate = 0.5f;
                         rarePlantRate = 4;
                         break;
                     }
@@ -401,7 +401,7 @@ namespace DALROVIK.Probe.Map
                     {
                         map.MapTiles[x, y].TerrainTile = new DALROVIKInstanceTerrain(map, LoadedData.Terrain[Terrain], x, y);
                         float plantVal = randomFuncC.Get2D(x, y);
-                        if (plantVal < barrenFloorRate)
+                        if (plantVal < plantFloorRate)
                         {
 
                             if (planetType == PlanetType.Lush)
@@ -495,115 +495,115 @@ namespace DALROVIK.Probe.Map
 
         public void GenerateAnimals()
         {
-            PlanetMobDefinition vermin = new PlanetMobDefinition();
-            vermin.Id = "ALIEN_VERMIN";
-            vermin.Name = "Alien Vermin";
-            vermin.Description = "A small alien creature.  Harmless, unless they start gnawing on the power cables.";
-            vermin.ScannedName = "Life form";
-            vermin.ScannedDescription = "Slight movement detected";
-            vermin.Transparent = true;
-            vermin.Threat = 1;
-            vermin.Solid = true;
-            vermin.MaxHealth = 2;
-            vermin.TakesDamage = true;
-            vermin.Damage = 1;
-            vermin.SpriteMode = DALROVIKSpriteMode.Single;
-            vermin.Frames.Add(0, new DALROVIKSpriteFrame("v", "#F63E02", "#FF000000"));
-            vermin.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
-            LoadedData.Mobs.Add(vermin.Id, vermin);
-            Vermin = vermin.Id;
+            PlanetMobDefinition mob = new PlanetMobDefinition();
+            mob.Id = "ALIEN_VERMIN";
+            mob.Name = "Alien Vermin";
+            mob.Description = "A small alien creature.  Harmless, unless they start gnawing on the power cables.";
+            mob.ScannedName = "Life form";
+            mob.ScannedDescription = "Slight movement detected";
+            mob.Transparent = true;
+            mob.Threat = 1;
+            mob.Solid = true;
+            mob.MaxHealth = 2;
+            mob.TakesDamage = true;
+            mob.Damage = 1;
+            mob.SpriteMode = DALROVIKSpriteMode.Single;
+            mob.Frames.Add(0, new DALROVIKSpriteFrame("v", "#F63E02", "#FF000000"));
+            mob.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
+            LoadedData.Mobs.Add(mob.Id, mob);
+            Vermin = mob.Id;
 
-            vermin = new PlanetMobDefinition();
-            vermin.Id = "ALIEN_BEAST";
-            vermin.Name = "Large Alien Beast";
-            vermin.Description = "A large alien creature.  Could cause damage with it's mindless wandering.";
-            vermin.ScannedName = "Life form";
-            vermin.ScannedDescription = "Slow movement detected";
-            vermin.Transparent = true;
-            vermin.Threat = 1;
-            vermin.Solid = true;
-            vermin.MaxHealth = 15;
-            vermin.TakesDamage = true;
-            vermin.Damage = 1;
-            vermin.SpriteMode = DALROVIKSpriteMode.Single;
-            vermin.Frames.Add(0, new DALROVIKSpriteFrame("b", "#35A7FF", "#FF000000"));
-            vermin.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
-            LoadedData.Mobs.Add(vermin.Id, vermin);
-            LargeAnimal = vermin.Id;
+            mob = new PlanetMobDefinition();
+            mob.Id = "ALIEN_BEAST";
+            mob.Name = "Large Alien Beast";
+            mob.Description = "A large alien creature.  Could cause damage with it's mindless wandering.";
+            mob.ScannedName = "Life form";
+            mob.ScannedDescription = "Slow movement detected";
+            mob.Transparent = true;
+            mob.Threat = 1;
+            mob.Solid = true;
+            mob.MaxHealth = 15;
+            mob.TakesDamage = true;
+            mob.Damage = 1;
+            mob.SpriteMode = DALROVIKSpriteMode.Single;
+            mob.Frames.Add(0, new DALROVIKSpriteFrame("b", "#35A7FF", "#FF000000"));
+            mob.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
+            LoadedData.Mobs.Add(mob.Id, mob);
+            LargeAnimal = mob.Id;
 
             //Child, Civilian, Scientist, Soldier
 
-            vermin = new PlanetMobDefinition();
-            vermin.Id = "ALIEN_CHILD";
-            vermin.Name = "Alien Child";
-            vermin.Description = "A small alien hominoid creature.  Possibly prone to a little alien mischief";
-            vermin.ScannedName = "Life form";
-            vermin.ScannedDescription = "Movement detected";
-            vermin.Transparent = true;
-            vermin.Threat = 100;
-            vermin.Solid = true;
-            vermin.MaxHealth = rand.Between(20, 35);
-            vermin.TakesDamage = true;
-            vermin.Damage = rand.Between(1, 2);
-            vermin.SpriteMode = DALROVIKSpriteMode.Single;
-            vermin.Frames.Add(0, new DALROVIKSpriteFrame("c", "#FF2121", "#FF000000"));
-            vermin.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
-            LoadedData.Mobs.Add(vermin.Id, vermin);
-            Child = vermin.Id;
+            mob = new PlanetMobDefinition();
+            mob.Id = "ALIEN_CHILD";
+            mob.Name = "Alien Child";
+            mob.Description = "A small alien hominoid creature.  Possibly prone to a little alien mischief";
+            mob.ScannedName = "Life form";
+            mob.ScannedDescription = "Movement detected";
+            mob.Transparent = true;
+            mob.Threat = 100;
+            mob.Solid = true;
+            mob.MaxHealth = rand.Between(20, 35);
+            mob.TakesDamage = true;
+            mob.Damage = rand.Between(1, 2);
+            mob.SpriteMode = DALROVIKSpriteMode.Single;
+            mob.Frames.Add(0, new DALROVIKSpriteFrame("c", "#FF2121", "#FF000000"));
+            mob.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
+            LoadedData.Mobs.Add(mob.Id, mob);
+            Child = mob.Id;
 
-            vermin = new PlanetMobDefinition();
-            vermin.Id = "ALIEN_CIVILIAN";
-            vermin.Name = "Alien";
-            vermin.Description = "An averege sized alien hominoid creature, doing averege sized alien things.";
-            vermin.ScannedName = "Life form";
-            vermin.ScannedDescription = "Movement detected";
-            vermin.Threat = 50;
-            vermin.Transparent = true;
-            vermin.Solid = true;
-            vermin.MaxHealth = rand.Between(20, 35);
-            vermin.TakesDamage = true;
-            vermin.Damage = rand.Between(1, 2);
-            vermin.SpriteMode = DALROVIKSpriteMode.Single;
-            vermin.Frames.Add(0, new DALROVIKSpriteFrame("a", "#FFE347", "#FF000000"));
-            vermin.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
-            LoadedData.Mobs.Add(vermin.Id, vermin);
-            Civilian = vermin.Id;
+            mob = new PlanetMobDefinition();
+            mob.Id = "ALIEN_CIVILIAN";
+            mob.Name = "Alien";
+            mob.Description = "An averege sized alien hominoid creature, doing averege sized alien things.";
+            mob.ScannedName = "Life form";
+            mob.ScannedDescription = "Movement detected";
+            mob.Threat = 50;
+            mob.Transparent = true;
+            mob.Solid = true;
+            mob.MaxHealth = rand.Between(20, 35);
+            mob.TakesDamage = true;
+            mob.Damage = rand.Between(1, 2);
+            mob.SpriteMode = DALROVIKSpriteMode.Single;
+            mob.Frames.Add(0, new DALROVIKSpriteFrame("a", "#FFE347", "#FF000000"));
+            mob.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
+            LoadedData.Mobs.Add(mob.Id, mob);
+            Civilian = mob.Id;
 
-            vermin = new PlanetMobDefinition();
-            vermin.Id = "ALIEN_SCIENTIST";
-            vermin.Name = "Alien Scientist";
-            vermin.Description = "An curious, average sized alien hominoid creature.  Slight fascination with probing non-alien things with alien probes.";
-            vermin.ScannedName = "Life form";
-            vermin.ScannedDescription = "Movement and interference detected.";
-            vermin.Transparent = true;
-            vermin.Threat = 100;
-            vermin.Solid = true;
-            vermin.MaxHealth = rand.Between(20, 35);
-            vermin.TakesDamage = true;
-            vermin.Damage = rand.Between(1, 2);
-            vermin.SpriteMode = DALROVIKSpriteMode.Single;
-            vermin.Frames.Add(0, new DALROVIKSpriteFrame("S", "#3AFF29", "#FF000000"));
-            vermin.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
-            LoadedData.Mobs.Add(vermin.Id, vermin);
-            Scientist = vermin.Id;
+            mob = new PlanetMobDefinition();
+            mob.Id = "ALIEN_SCIENTIST";
+            mob.Name = "Alien Scientist";
+            mob.Description = "An curious, average sized alien hominoid creature.  Slight fascination with probing non-alien things with alien probes.";
+            mob.ScannedName = "Life form";
+            mob.ScannedDescription = "Movement and interference detected.";
+            mob.Transparent = true;
+            mob.Threat = 100;
+            mob.Solid = true;
+            mob.MaxHealth = rand.Between(20, 35);
+            mob.TakesDamage = true;
+            mob.Damage = rand.Between(1, 2);
+            mob.SpriteMode = DALROVIKSpriteMode.Single;
+            mob.Frames.Add(0, new DALROVIKSpriteFrame("S", "#3AFF29", "#FF000000"));
+            mob.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
+            LoadedData.Mobs.Add(mob.Id, mob);
+            Scientist = mob.Id;
 
-            vermin = new PlanetMobDefinition();
-            vermin.Id = "ALIEN_SOLDIER";
-            vermin.Name = "Alien Enforcer";
-            vermin.Description = "An large alien hominoid creature.  Slight fascination with filling non-alien things with alien bullets.";
-            vermin.ScannedName = "Life form";
-            vermin.ScannedDescription = "Movement and interference detected.";
-            vermin.Transparent = true;
-            vermin.Threat = 100;
-            vermin.Solid = true;
-            vermin.MaxHealth = rand.Between(20, 35);
-            vermin.TakesDamage = true;
-            vermin.Damage = rand.Between(1, 2);
-            vermin.SpriteMode = DALROVIKSpriteMode.Single;
-            vermin.Frames.Add(0, new DALROVIKSpriteFrame("E", "#FB62F6", "#FF000000"));
-            vermin.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
-            LoadedData.Mobs.Add(vermin.Id, vermin);
-            Soldier = vermin.Id;
+            mob = new PlanetMobDefinition();
+            mob.Id = "ALIEN_SOLDIER";
+            mob.Name = "Alien Enforcer";
+            mob.Description = "An large alien hominoid creature.  Slight fascination with filling non-alien things with alien bullets.";
+            mob.ScannedName = "Life form";
+            mob.ScannedDescription = "Movement and interference detected.";
+            mob.Transparent = true;
+            mob.Threat = 100;
+            mob.Solid = true;
+            mob.MaxHealth = rand.Between(20, 35);
+            mob.TakesDamage = true;
+            mob.Damage = rand.Between(1, 2);
+            mob.SpriteMode = DALROVIKSpriteMode.Single;
+            mob.Frames.Add(0, new DALROVIKSpriteFrame("E", "#FB62F6", "#FF000000"));
+            mob.DeadFrame = new DALROVIKSpriteFrame("%", DALROVIKColor.DarkGrey.ToHex(), "#FF000000");
+            LoadedData.Mobs.Add(mob.Id, mob);
+            Soldier = mob.Id;
         }
     }
 }

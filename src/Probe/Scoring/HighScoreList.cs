@@ -25,28 +25,26 @@ namespace DALROVIK.Probe.Scoring
                 foreach (XmlNode scoreData in scoreLists)
                 {
                     XmlNodeList scores = scoreData.SelectNodes("SCORE");
-                    string s = scoreData.Attributes["ID"]?.Value;
-
-                    if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "PERSONAL_WAR")
+                    if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value == "PERSONAL_WAR")
                     {
                         this.PersoalScoreWar = new Score(scores[0]);
                     }
-                    else if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "PERSONAL_DIPLO")
+                    else if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value == "PERSONAL_DIPLO")
                     {
                         this.PersoalScoreDiplo = new Score(scores[0]);
                     }
-                    else if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value.ToString() == "DIPLOMAT")
+                    else if (scoreData.Attributes["ID"] != null && scoreData.Attributes["ID"].Value == "DIPLOMAT")
                     {
-                        foreach (XmlNode s2 in scores)
+                        foreach (XmlNode scoreNode in scores)
                         {
-                            this.DiploScores.Add(new Score(s2));
+                            this.DiploScores.Add(new Score(scoreNode));
                         }
                     }
                     else
                     {
-                        foreach (XmlNode s2 in scores)
+                        foreach (XmlNode scoreNode in scores)
                         {
-                            this.WarScores.Add(new Score(s2));
+                            this.WarScores.Add(new Score(scoreNode));
                         }
                     }
                 }

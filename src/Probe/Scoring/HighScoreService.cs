@@ -46,8 +46,7 @@ namespace DALROVIK.Probe.Scoring
             string responseString = null;
             WebRequest webRequest = WebRequest.Create(_URI);
             webRequest.Method = "POST";
-            String content = _postString;
-            byte[] postData = System.Text.Encoding.UTF8.GetBytes(content);
+            byte[] postData = System.Text.Encoding.UTF8.GetBytes(_postString);
             // Set the content type for the request.
             webRequest.ContentType = "application/x-www-form-urlencoded";
             // Set the content length of the string being posted.

@@ -149,7 +149,7 @@ namespace DALROVIK.Probe.Instances.Graphing {
 
             ClearPaths();
 
-            ProbeNode startNode;
+            ProbeNode current;
             ProbeNode endNode;
             DALROVIKQueue<ProbeNode> open;
 
@@ -159,31 +159,31 @@ namespace DALROVIK.Probe.Instances.Graphing {
                 
 
                 //gets the nodes associated with the start and end
-                startNode = Nodes[start];
+                current = Nodes[start];
                 endNode = Nodes[end];
 
                 //shortest path priority queue
                 open = new DALROVIKQueue<ProbeNode>();
-                open.Enqueue(startNode, 0);
+                open.Enqueue(current, 0);
                 Dictionary<ProbeNode, int> steps = new Dictionary<ProbeNode, int>();
-                steps[startNode] = 0;
+                steps[current] = 0;
 
                 //dikstras algorithm (with no maximum)
                 while(open.Count > 0) {
 
-                    startNode = open.Dequeue();
-                    startNode.Pathed = true;
+                    current = open.Dequeue();
+                    current.Pathed = true;
 
-                    if(startNode == endNode) {
+                    if(current == endNode) {
                         break;
                     }
 
                     //gets all empty surrounding nodes
-                    foreach(ProbeNode sn in startNode.Neighbors) {
+                    foreach(ProbeNode sn in current.Neighbors) {
                         if(sn.CameFrom == null && !sn.Pathed) {
-                            steps[sn] = steps[startNode] + 1;
+                            steps[sn] = steps[current] + 1;
                             open.Enqueue(sn, steps[sn]);
-                            sn.CameFrom = startNode;
+                            sn.CameFrom = current;
                         }
                     }
                 }
@@ -192,10 +192,10 @@ namespace DALROVIK.Probe.Instances.Graphing {
                 //Builds the path by walking back from the end node
                 path = new List<DALROVIKPoint>();
                 
-                startNode = endNode;
-                while(startNode != null) {
-                    path.Add(startNode.Position);
-                    startNode = startNode.CameFrom;
+                current = endNode;
+                while(current != null) {
+                    path.Add(current.Position);
+                    current = current.CameFrom;
                 }
                 path.RemoveAt(path.Count - 1);
 

@@ -81,18 +81,18 @@ namespace DALROVIK.Probe.Instances.Mobs {
                         foreach(ProbeInstanceMob mob in Members) {
                             mob.Path.Clear();
 
-                            DALROVIKPoint offset = new DALROVIKPoint();
-                            offset.X = target.X + points[index].X;
-                            offset.Y = target.Y + points[index].Y;
+                            DALROVIKPoint end = new DALROVIKPoint();
+                            end.X = target.X + points[index].X;
+                            end.Y = target.Y + points[index].Y;
 
                             bool shouldPath = true;
 
-                            while(Map.Collision(offset.X, offset.Y)) {
+                            while(Map.Collision(end.X, end.Y)) {
                                 shouldPath = false;
                                 if(index < points.Count - 1) {
                                     index++;
-                                    offset.X = target.X + points[index].X;
-                                    offset.Y = target.Y + points[index].Y;
+                                    end.X = target.X + points[index].X;
+                                    end.Y = target.Y + points[index].Y;
                                     shouldPath = true;
                                 }
                                 else {
@@ -100,7 +100,7 @@ namespace DALROVIK.Probe.Instances.Mobs {
                                 }
                             }
                             if(shouldPath) {
-                                Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), offset, mob.Path);
+                                Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), end, mob.Path);
                             }
                             if(index < points.Count - 1) {
                                 index++;
@@ -169,15 +169,15 @@ namespace DALROVIK.Probe.Instances.Mobs {
         public void MobPanic() {
             int direction = DALROVIKRand.Rand.Between(0, 3);
             foreach(ProbeInstanceMob mob in Members) {
-                DALROVIKPoint offset = new DALROVIKPoint();
+                DALROVIKPoint end = new DALROVIKPoint();
                 int count = 0;
                 switch(direction) {
                     case 0:
-                        offset.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
-                        offset.Y = 0;
-                        while(Map.Collision(offset.X, offset.Y)) {
-                            offset.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
-                            offset.Y = 0;
+                        end.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
+                        end.Y = 0;
+                        while(Map.Collision(end.X, end.Y)) {
+                            end.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
+                            end.Y = 0;
                             count++;
                             if(count > 20) {
                                 break;
@@ -185,11 +185,11 @@ namespace DALROVIK.Probe.Instances.Mobs {
                         }
                         break;
                     case 1:
-                        offset.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
-                        offset.Y = Map.Height - 1;
-                        while(Map.Collision(offset.X, offset.Y)) {
-                            offset.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
-                            offset.Y = Map.Height - 1;
+                        end.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
+                        end.Y = Map.Height - 1;
+                        while(Map.Collision(end.X, end.Y)) {
+                            end.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
+                            end.Y = Map.Height - 1;
                             count++;
                             if(count > 20) {
                                 break;
@@ -197,11 +197,11 @@ namespace DALROVIK.Probe.Instances.Mobs {
                         }
                         break;
                     case 2:
-                        offset.X = 0;
-                        offset.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
-                        while(Map.Collision(offset.X, offset.Y)) {
-                            offset.X = 0;
-                            offset.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
+                        end.X = 0;
+                        end.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
+                        while(Map.Collision(end.X, end.Y)) {
+                            end.X = 0;
+                            end.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
                             count++;
                             if(count > 20) {
                                 break;
@@ -209,11 +209,11 @@ namespace DALROVIK.Probe.Instances.Mobs {
                         }
                         break;
                     case 3:
-                        offset.X = Map.Width - 1;
-                        offset.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
-                        while(Map.Collision(offset.X, offset.Y)) {
-                            offset.X = Map.Width - 1;
-                            offset.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
+                        end.X = Map.Width - 1;
+                        end.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
+                        while(Map.Collision(end.X, end.Y)) {
+                            end.X = Map.Width - 1;
+                            end.Y = DALROVIKRand.Rand.Between(0, Map.Height - 1);
                             count++;
                             if(count > 20) {
                                 break;
@@ -223,7 +223,7 @@ namespace DALROVIK.Probe.Instances.Mobs {
                 }
                 mob.Path.Clear();
                 if(count <= 20) {
-                    Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), offset, mob.Path);
+                    Map.FindPath(new DALROVIKPoint(mob.X, mob.Y), end, mob.Path);
                 }
             }
             mode = Mode.Retreat;

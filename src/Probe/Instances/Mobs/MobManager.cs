@@ -52,8 +52,7 @@ namespace DALROVIK.Probe.Instances.Mobs
 
             if (Threat < 50)
             {
-                int chosen = 0;
-                chosen = def.Rand.Between(0, 3);
+                int chosen = def.Rand.Between(0, 3);
                 if (chosen == 0)
                 {
                     AddChildren();
@@ -128,13 +127,13 @@ namespace DALROVIK.Probe.Instances.Mobs
             herdCounter++;
             //chase after player
             groups.Add(name, new MobGroupMischief(this, Map, 5, probe));
-            int offset = DALROVIKRand.Rand.Between(0, 3);
+            int edge = DALROVIKRand.Rand.Between(0, 3);
 
             int numSpawn = DALROVIKRand.Rand.Between(1, 2);
             for (int i = 0; i < numSpawn; i++)
             {
                 DALROVIKPoint point = new DALROVIKPoint();
-                switch (offset)
+                switch (edge)
                 {
                     case 0:
                         point.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
@@ -185,13 +184,13 @@ namespace DALROVIK.Probe.Instances.Mobs
             herdCounter++;
             //chase after player
             groups.Add(name, new MobGroupHerpADerp(this, Map, 5, probe));
-            int offset = DALROVIKRand.Rand.Between(0, 3);
+            int edge = DALROVIKRand.Rand.Between(0, 3);
 
             int numSpawn = DALROVIKRand.Rand.Between(3, 5);
             for (int i = 0; i < numSpawn; i++)
             {
                 DALROVIKPoint point = new DALROVIKPoint();
-                switch (offset)
+                switch (edge)
                 {
                     case 0:
                         point.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
@@ -242,13 +241,13 @@ namespace DALROVIK.Probe.Instances.Mobs
             herdCounter++;
             //chase after player
             groups.Add(name, new MobGroupScience(this, Map, 5, probe));
-            int offset = DALROVIKRand.Rand.Between(0, 3);
+            int edge = DALROVIKRand.Rand.Between(0, 3);
 
             int numSpawn = DALROVIKRand.Rand.Between(1, 2);
             for (int i = 0; i < numSpawn; i++)
             {
                 DALROVIKPoint point = new DALROVIKPoint();
-                switch (offset)
+                switch (edge)
                 {
                     case 0:
                         point.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
@@ -299,13 +298,13 @@ namespace DALROVIK.Probe.Instances.Mobs
             herdCounter++;
             //chase after player
             groups.Add(name, new MobGroupSoldiers(this, Map, 5, probe));
-            int offset = DALROVIKRand.Rand.Between(0, 3);
+            int edge = DALROVIKRand.Rand.Between(0, 3);
 
             int numSpawn = DALROVIKRand.Rand.Between(2, 3);
             for (int i = 0; i < numSpawn; i++)
             {
                 DALROVIKPoint point = new DALROVIKPoint();
-                switch (offset)
+                switch (edge)
                 {
                     case 0:
                         point.X = DALROVIKRand.Rand.Between(0, Map.Width - 1);
@@ -365,11 +364,11 @@ namespace DALROVIK.Probe.Instances.Mobs
                 for (int i = 0; i < numSpawn; i++)
                 {
                     DALROVIKPoint point = new DALROVIKPoint();
-                    bool TopBottom = points[0].X == 0 || points[0].X == Map.Width - 1;
+                    bool leftOrRight = points[0].X == 0 || points[0].X == Map.Width - 1;
 
-                    if (TopBottom)
+                    if (leftOrRight)
                     {
-                        //on top or bottom of map
+                        //on left or right of map
                         point.X = points[0].X;
                         point.Y = DALROVIKMath.Clamp(DALROVIKRand.Rand.Between(points[0].Y - dist, points[0].Y + dist), 0, Map.Height - 1);
 
@@ -384,7 +383,7 @@ namespace DALROVIK.Probe.Instances.Mobs
                     }
                     else
                     {
-                        //on left or right of map
+                        //on top or bottom of map
                         point.Y = points[0].Y;
                         point.X = DALROVIKMath.Clamp(DALROVIKRand.Rand.Between(points[0].X - dist, points[0].X + dist), 0, Map.Width - 1);
 
