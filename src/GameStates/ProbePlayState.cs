@@ -84,8 +84,6 @@ namespace DALROVIK.GameStates {
             MapPanel = new DALROVIKPanelMap(DALROVIKEngine.Console, new DALROVIKRect(0, 0, DALROVIKEngine.Console.TilesWide - SIDE_PANEL_WIDTH, DALROVIKEngine.Console.TilesHigh - LOG_HEIGHT, true), PanelStyle, planetMap);
             MapPanel.LookMode = false;
 
-            DALROVIKColor.Yellow.ToHex();
-
             //Do StatusPanel
             StatusPanel = new ProbePanelStatus(DALROVIKEngine.Console, new DALROVIKRect(DALROVIKEngine.Console.TilesWide - SIDE_PANEL_WIDTH, 0, SIDE_PANEL_WIDTH, STATUS_PANEL_HEIGHT, true), PanelStyleNoBG);
             StatusPanel.TitleString = "powe{" + ProbeConsts.PANEL_SHORTCUT_COLOR.ToShortHex() + "}[r]{#}";
@@ -256,12 +254,12 @@ namespace DALROVIK.GameStates {
                 ViewPanel.Transition("Collapse", true);
         }
 
-        public void LaunchViewPanel(string n, string d) {
+        public void LaunchViewPanel(string name, string description) {
             if (ViewPanel != null)
-                ViewPanel.SetItem(n, d);
+                ViewPanel.SetItem(name, description);
             else {
                 int height = 15;
-                ViewPanel = new ProbePanelView(DALROVIKEngine.Console, new DALROVIKRect(MenuPanel.Bounds.X, MenuPanel.Bounds.Y, SIDE_PANEL_WIDTH, height, true), PanelStyleNoBG, n, d);
+                ViewPanel = new ProbePanelView(DALROVIKEngine.Console, new DALROVIKRect(MenuPanel.Bounds.X, MenuPanel.Bounds.Y, SIDE_PANEL_WIDTH, height, true), PanelStyleNoBG, name, description);
                 ViewPanel.MarginTitle += 1;
                 ViewPanel.MarginTop += 1;
                 ViewPanel.MarginLeft += 1;
@@ -317,9 +315,9 @@ namespace DALROVIK.GameStates {
 
         public void ToggleEndPanel() {
             if (EndPanel == null) {
-                int w = (DALROVIKEngine.Console.TilesWide / 2) - 20,
-                    h = (DALROVIKEngine.Console.TilesHigh / 2) - 10;
-                EndPanel = new DALROVIKPanelText(DALROVIKEngine.Console, new DALROVIKRect(w, h, 40, 20, true), PanelStyle);
+                int left = (DALROVIKEngine.Console.TilesWide / 2) - 20,
+                    top = (DALROVIKEngine.Console.TilesHigh / 2) - 10;
+                EndPanel = new DALROVIKPanelText(DALROVIKEngine.Console, new DALROVIKRect(left, top, 40, 20, true), PanelStyle);
                 EndPanel.MarginLeft += 1;
                 EndPanel.MarginRight += 1;
                 EndPanel.MarginTop += 1;
@@ -347,10 +345,10 @@ namespace DALROVIK.GameStates {
                 EndPanel.SizeStrings();
                 EndPanel.AddTransition("Show", new DALROVIKPanelTransition(
                     new DALROVIKRect((DALROVIKEngine.Console.TilesWide / 2) - 1, (DALROVIKEngine.Console.TilesHigh / 2) - 1, 2, 2, true),
-                    new DALROVIKRect(w, h, 40, 20, true),
+                    new DALROVIKRect(left, top, 40, 20, true),
                     DALROVIKPopupAnchor.Center, DALROVIKPopupStyle.Bounce, .15f, false, true, DALROVIKTriggerTextEffect.Show, false));
                 EndPanel.AddTransition("Collapse", new DALROVIKPanelTransition(
-                    new DALROVIKRect(w, h, 40, 20, true),
+                    new DALROVIKRect(left, top, 40, 20, true),
                     new DALROVIKRect((DALROVIKEngine.Console.TilesWide / 2) - 1, (DALROVIKEngine.Console.TilesHigh / 2) - 1, 2, 2, true),
                     DALROVIKPopupAnchor.Center, DALROVIKPopupStyle.Expand, .15f, false, false, DALROVIKTriggerTextEffect.Show, false));
                 EndPanel.Transition("Show", false);
@@ -431,55 +429,55 @@ namespace DALROVIK.GameStates {
             planetDefinition.Generate();
             planetDefinition.GenerateTerrain(MapPanel.Map);
 
-            List<DALROVIKRect> rs = new List<DALROVIKRect>();
-            List<DALROVIKRect> re = new List<DALROVIKRect>();
+            List<DALROVIKRect> startCells = new List<DALROVIKRect>();
+            List<DALROVIKRect> commCells = new List<DALROVIKRect>();
 
             int r = planetDefinition.Rand.Between(0, 3);
             switch (r) {
                 case 0:
-                    rs.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(0, cellSize, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize * 2, cellSize, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(0, cellSize, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize * 2, cellSize, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
                     break;
                 case 1:
-                    re.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(0, cellSize, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize * 2, cellSize, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(0, cellSize, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize * 2, cellSize, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
                     break;
                 case 2:
-                    rs.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize, 0, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize, cellSize * 2, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize, 0, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize, cellSize * 2, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
                     break;
                 case 3:
-                    rs.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize, cellSize * 2, cellSize, cellSize, true));
-                    rs.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize, 0, cellSize, cellSize, true));
-                    re.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(0, cellSize * 2, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize, cellSize * 2, cellSize, cellSize, true));
+                    startCells.Add(new DALROVIKRect(cellSize * 2, cellSize * 2, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(0, 0, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize, 0, cellSize, cellSize, true));
+                    commCells.Add(new DALROVIKRect(cellSize * 2, 0, cellSize, cellSize, true));
                     break;
             }
 
-            DALROVIKRect rect = rs[planetDefinition.Rand.Index(rs.Count)];
-            DALROVIKRect rect2 = re[planetDefinition.Rand.Index(rs.Count)];
+            DALROVIKRect startCell = startCells[planetDefinition.Rand.Index(startCells.Count)];
+            DALROVIKRect commCell = commCells[planetDefinition.Rand.Index(startCells.Count)];
 
             DALROVIKPoint p = new DALROVIKPoint(
-                planetDefinition.Rand.Between(rect.X, rect.X + rect.Width),
-                planetDefinition.Rand.Between(rect.Y, rect.Y + rect.Height));
+                planetDefinition.Rand.Between(startCell.X, startCell.X + startCell.Width),
+                planetDefinition.Rand.Between(startCell.Y, startCell.Y + startCell.Height));
             while (MapPanel.Map.Collision(p.X, p.Y, false)) {
                 p = new DALROVIKPoint(
-                    planetDefinition.Rand.Between(rect.X, rect.X + rect.Width),
-                    planetDefinition.Rand.Between(rect.Y, rect.Y + rect.Height));
+                    planetDefinition.Rand.Between(startCell.X, startCell.X + startCell.Width),
+                    planetDefinition.Rand.Between(startCell.Y, startCell.Y + startCell.Height));
             }
 
             ProbeEntity = new ProbeEntity(p, MapPanel, this);
@@ -494,27 +492,27 @@ namespace DALROVIK.GameStates {
             mobManager = new MobManager(MapPanel.Map, planetDefinition, ProbeEntity);
 
             p = new DALROVIKPoint(
-                planetDefinition.Rand.Between(rect2.X, rect2.X + rect2.Width),
-                planetDefinition.Rand.Between(rect2.Y, rect2.Y + rect2.Height));
+                planetDefinition.Rand.Between(commCell.X, commCell.X + commCell.Width),
+                planetDefinition.Rand.Between(commCell.Y, commCell.Y + commCell.Height));
             while (MapPanel.Map.Collision(p.X, p.Y, false)) {
                 p = new DALROVIKPoint(
-                    planetDefinition.Rand.Between(rect2.X, rect2.X + rect2.Width),
-                    planetDefinition.Rand.Between(rect2.Y, rect2.Y + rect2.Height));
+                    planetDefinition.Rand.Between(commCell.X, commCell.X + commCell.Width),
+                    planetDefinition.Rand.Between(commCell.Y, commCell.Y + commCell.Height));
             }
             MapPanel.Map.PlaceStructure(p.X, p.Y, new ProbeInstanceComm(MapPanel.Map, p.X, p.Y));
 
             int radius = 10;
-            DALROVIKRect rect3 = new DALROVIKRect(ProbeEntity.Rover.X - radius, ProbeEntity.Rover.Y - radius, radius * 2, radius * 2, true);
+            DALROVIKRect nearRover = new DALROVIKRect(ProbeEntity.Rover.X - radius, ProbeEntity.Rover.Y - radius, radius * 2, radius * 2, true);
 
             int count = 1;
             for (int i = 0; i < count; i++) {
                 p = new DALROVIKPoint(
-                    planetDefinition.Rand.Between(rect3.X, rect3.X + rect3.Width),
-                    planetDefinition.Rand.Between(rect3.Y, rect3.Y + rect3.Height));
+                    planetDefinition.Rand.Between(nearRover.X, nearRover.X + nearRover.Width),
+                    planetDefinition.Rand.Between(nearRover.Y, nearRover.Y + nearRover.Height));
                 while (MapPanel.Map.Collision(p.X, p.Y, false) || DALROVIKPoint.ManhattanDistance(p, ProbeEntity.Rover.Position) < 5) {
                     p = new DALROVIKPoint(
-                        planetDefinition.Rand.Between(rect3.X, rect3.X + rect3.Width),
-                        planetDefinition.Rand.Between(rect3.Y, rect3.Y + rect3.Height));
+                        planetDefinition.Rand.Between(nearRover.X, nearRover.X + nearRover.Width),
+                        planetDefinition.Rand.Between(nearRover.Y, nearRover.Y + nearRover.Height));
                 }
                 MapPanel.Map.PlaceStructure(p.X, p.Y, new ProbeInstanceSolar(MapPanel.Map, p.X, p.Y));
             }
@@ -522,12 +520,12 @@ namespace DALROVIK.GameStates {
             count = 1;
             for (int i = 0; i < count; i++) {
                 p = new DALROVIKPoint(
-                    planetDefinition.Rand.Between(rect3.X, rect3.X + rect3.Width),
-                    planetDefinition.Rand.Between(rect3.Y, rect3.Y + rect3.Height));
+                    planetDefinition.Rand.Between(nearRover.X, nearRover.X + nearRover.Width),
+                    planetDefinition.Rand.Between(nearRover.Y, nearRover.Y + nearRover.Height));
                 while (MapPanel.Map.Collision(p.X, p.Y, false) || DALROVIKPoint.ManhattanDistance(p, ProbeEntity.Rover.Position) < 5) {
                     p = new DALROVIKPoint(
-                        planetDefinition.Rand.Between(rect3.X, rect3.X + rect3.Width),
-                        planetDefinition.Rand.Between(rect3.Y, rect3.Y + rect3.Height));
+                        planetDefinition.Rand.Between(nearRover.X, nearRover.X + nearRover.Width),
+                        planetDefinition.Rand.Between(nearRover.Y, nearRover.Y + nearRover.Height));
                 }
                 MapPanel.Map.PlaceStructure(p.X, p.Y, FillStorageLoot(p.X, p.Y));
             }
@@ -595,23 +593,23 @@ namespace DALROVIK.GameStates {
 
             planetDefinition.Rand.Between(0, 100);
 
-            int v = planetDefinition.Rand.Between(0, 100);
-            int v2 = 0;
-            if (v < 10)
-                v2 = 3;
-            else if (v < 30)
-                v2 = 2;
+            int roll = planetDefinition.Rand.Between(0, 100);
+            int partCount = 0;
+            if (roll < 10)
+                partCount = 3;
+            else if (roll < 30)
+                partCount = 2;
             else
-                v2 = 1;
+                partCount = 1;
 
             if (planetDefinition.Rand.OneIn(3))
                 s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_BATTERY"]), 1));
             if (planetDefinition.Rand.OneIn(3))
-                s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_LASER"]), v2));
+                s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_LASER"]), partCount));
             if (planetDefinition.Rand.OneIn(3))
-                s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_CAMERA"]), v2));
+                s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_CAMERA"]), partCount));
             if (planetDefinition.Rand.OneIn(3))
-                s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_RADAR"]), v2));
+                s.Inventory.Add(new ProbeItemStack(new ProbeInstanceItem(null, LoadedData.Items["PROBE_RADAR"]), partCount));
 
             return s;
         }

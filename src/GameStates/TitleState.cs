@@ -179,8 +179,8 @@ namespace DALROVIK.GameStates
             if (ScorePanel == null)
             {
                 int panelHeight = 26;
-                int oddLook = DALROVIKEngine.Console.TilesHigh / 2 - panelHeight / 2;
-                ScorePanel = new ProbePanelHighScores(DALROVIKEngine.Console, new DALROVIKRect(4, oddLook, DALROVIKEngine.Console.TilesWide - 8, panelHeight), PanelStyle, -1);
+                int panelTop = DALROVIKEngine.Console.TilesHigh / 2 - panelHeight / 2;
+                ScorePanel = new ProbePanelHighScores(DALROVIKEngine.Console, new DALROVIKRect(4, panelTop, DALROVIKEngine.Console.TilesWide - 8, panelHeight), PanelStyle, -1);
                 ScorePanel.TitleString = "High Scores";
                 ScorePanel.MarginLeft += 1;
                 ScorePanel.MarginRight = 0;
@@ -191,7 +191,7 @@ namespace DALROVIK.GameStates
 
                 ScorePanel.AddTransition("Show", new DALROVIKPanelTransition(
                     new DALROVIKRect(DALROVIKEngine.Console.TilesWide / 2 - 1, DALROVIKEngine.Console.TilesHigh / 2 - 1, 2, 2),
-                    new DALROVIKRect(4, oddLook, DALROVIKEngine.Console.TilesWide - 8, panelHeight),
+                    new DALROVIKRect(4, panelTop, DALROVIKEngine.Console.TilesWide - 8, panelHeight),
                     DALROVIKPopupAnchor.Top,
                     DALROVIKPopupStyle.Down,
                     0.15f,
@@ -200,7 +200,7 @@ namespace DALROVIK.GameStates
                     DALROVIKTriggerTextEffect.Repeat));
 
                 ScorePanel.AddTransition("Collapse", new DALROVIKPanelTransition(
-                    new DALROVIKRect(4, oddLook, DALROVIKEngine.Console.TilesWide - 8, panelHeight),
+                    new DALROVIKRect(4, panelTop, DALROVIKEngine.Console.TilesWide - 8, panelHeight),
                     new DALROVIKRect(DALROVIKEngine.Console.TilesWide / 2 - 1, DALROVIKEngine.Console.TilesHigh / 2 - 1, 2, 2),
                     DALROVIKPopupAnchor.Top,
                     DALROVIKPopupStyle.Up,

@@ -299,21 +299,21 @@ namespace DALROVIK.Probe.UI
                 }
                 else if (DALROVIKKeyMapping.WasKeyPressed("UIView", input.LastKeyPress))
                 {
-                    string tile = "";
-                    string structure = "";
+                    string name = "";
+                    string description = "";
 
                     DALROVIKEngine.SoundPlayer.Play("BEEP");
 
                     if (GameState.MapPanel.LookMode)
                     {
-                        GameState.MapPanel.Map.GetObjectAt(GameState.MapPanel.Cursor.X, GameState.MapPanel.Cursor.Y, ref tile, ref structure);
+                        GameState.MapPanel.Map.GetObjectAt(GameState.MapPanel.Cursor.X, GameState.MapPanel.Cursor.Y, ref name, ref description);
                     }
                     else if (ProbeEntity != null)
                     {
-                        GameState.MapPanel.Map.GetObjectAt(this.ProbeEntity.Rover.X, this.ProbeEntity.Rover.Y, ref tile, ref structure);
+                        GameState.MapPanel.Map.GetObjectAt(this.ProbeEntity.Rover.X, this.ProbeEntity.Rover.Y, ref name, ref description);
                     }
 
-                    GameState.LaunchViewPanel(tile, structure);
+                    GameState.LaunchViewPanel(name, description);
                     this.SwitchState(InputState.View);
                 }
                 else if (DALROVIKKeyMapping.WasKeyPressed("MenuBuild", input.LastKeyPress))
@@ -441,21 +441,21 @@ namespace DALROVIK.Probe.UI
                         }
                         else if (DALROVIKKeyMapping.WasKeyPressed("UIView", input.LastKeyPress))
                         {
-                            string tile = "";
-                            string structure = "";
+                            string name = "";
+                            string description = "";
 
                             DALROVIKEngine.SoundPlayer.Play("BEEP");
 
                             if (GameState.MapPanel.LookMode)
                             {
-                                GameState.MapPanel.Map.GetObjectAt(GameState.MapPanel.Cursor.X, GameState.MapPanel.Cursor.Y, ref tile, ref structure);
+                                GameState.MapPanel.Map.GetObjectAt(GameState.MapPanel.Cursor.X, GameState.MapPanel.Cursor.Y, ref name, ref description);
                             }
                             else if (ProbeEntity != null)
                             {
-                                GameState.MapPanel.Map.GetObjectAt(this.ProbeEntity.Rover.X, this.ProbeEntity.Rover.Y, ref tile, ref structure);
+                                GameState.MapPanel.Map.GetObjectAt(this.ProbeEntity.Rover.X, this.ProbeEntity.Rover.Y, ref name, ref description);
                             }
 
-                            GameState.LaunchViewPanel(tile, structure);
+                            GameState.LaunchViewPanel(name, description);
                             this.SwitchState(InputState.View);
                         }
                         else
@@ -858,81 +858,81 @@ namespace DALROVIK.Probe.UI
 
         public void CursorInput(DALROVIKInput input)
         {
-            int d = 1;
-            int f = 5;
+            int step = 1;
+            int longStep = 5;
 
             if (DALROVIKKeyMapping.WasKeyPressed("MoveNW", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X -= d;
-                GameState.MapPanel.Cursor.Y -= d;
+                GameState.MapPanel.Cursor.X -= step;
+                GameState.MapPanel.Cursor.Y -= step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveN", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.Y -= d;
+                GameState.MapPanel.Cursor.Y -= step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveNE", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X += d;
-                GameState.MapPanel.Cursor.Y -= d;
+                GameState.MapPanel.Cursor.X += step;
+                GameState.MapPanel.Cursor.Y -= step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveW", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X -= d;
+                GameState.MapPanel.Cursor.X -= step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveE", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X += d;
+                GameState.MapPanel.Cursor.X += step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveSW", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X -= d;
-                GameState.MapPanel.Cursor.Y += d;
+                GameState.MapPanel.Cursor.X -= step;
+                GameState.MapPanel.Cursor.Y += step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveS", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.Y += d;
+                GameState.MapPanel.Cursor.Y += step;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveSE", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X += d;
-                GameState.MapPanel.Cursor.Y += d;
+                GameState.MapPanel.Cursor.X += step;
+                GameState.MapPanel.Cursor.Y += step;
             }
 
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveNWLots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X -= f;
-                GameState.MapPanel.Cursor.Y -= f;
+                GameState.MapPanel.Cursor.X -= longStep;
+                GameState.MapPanel.Cursor.Y -= longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveNLots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.Y -= f;
+                GameState.MapPanel.Cursor.Y -= longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveNELots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X += f;
-                GameState.MapPanel.Cursor.Y -= f;
+                GameState.MapPanel.Cursor.X += longStep;
+                GameState.MapPanel.Cursor.Y -= longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveWLots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X -= f;
+                GameState.MapPanel.Cursor.X -= longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveELots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X += f;
+                GameState.MapPanel.Cursor.X += longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveSWLots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X -= f;
-                GameState.MapPanel.Cursor.Y += f;
+                GameState.MapPanel.Cursor.X -= longStep;
+                GameState.MapPanel.Cursor.Y += longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveSLots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.Y += f;
+                GameState.MapPanel.Cursor.Y += longStep;
             }
             else if (DALROVIKKeyMapping.WasKeyPressed("MoveSELots", input.LastKeyPress))
             {
-                GameState.MapPanel.Cursor.X += f;
-                GameState.MapPanel.Cursor.Y += f;
+                GameState.MapPanel.Cursor.X += longStep;
+                GameState.MapPanel.Cursor.Y += longStep;
             }
 
             GameState.MapPanel.Cursor.Clamp();
